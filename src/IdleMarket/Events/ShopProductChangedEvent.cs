@@ -1,0 +1,18 @@
+using Zaltanix.IdleMarket.Generators;
+using Zaltanix.Messaging;
+
+namespace Zaltanix.IdleMarket.Events
+{
+    public class ShopProductChangedEvent : IMessageBusEvent
+    {
+        public readonly GeneratorModel generator;
+
+        public readonly int productIndex;
+
+        public ShopProductChangedEvent(GeneratorModel generator, int productIndex)
+        {
+            this.generator = generator;
+            this.productIndex = productIndex;
+        }
+    }
+}
