@@ -1,6 +1,5 @@
 using zaltanix.corebase;
 using zaltanix.corebase.user;
-using zaltanix.server.client;
 using Zaltanix.Core.Game.Audio.Model;
 using Zaltanix.Core.Game.Audio;
 using Zaltanix.Core.Game.Audio.View;

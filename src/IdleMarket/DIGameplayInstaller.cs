@@ -17,13 +17,7 @@ using Zaltanix.IdleMarket.UI;
 using Zaltanix.IdleMarket.VIP;
 using Zaltanix.Messaging;
 using Zaltanix.UnitWalk;
-using Zaltanix.Utilities;
 using zaltanix.kernel;
-using zaltanix.save;
-using zaltanix.save.messages;
-using zaltanix.server.client;
-using zaltanix.config;
-using Game.Scripts.Messages;
 using UnityEngine;
 using Zenject;
 

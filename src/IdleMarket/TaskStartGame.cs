@@ -10,7 +10,7 @@ namespace Zaltanix.IdleMarket
     public class TaskStartGame : Task
     {
         [Inject] GameplaySystem _gameplaySystem;
-        [Inject] Kernel _kernel;
+        [Inject] zaltanix.kernel.Kernel _kernel;
 
         protected override void DoStart()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Schema;
+using DG.Tweening;
 using Zaltanix.IdleMarket.Events;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.Quests;

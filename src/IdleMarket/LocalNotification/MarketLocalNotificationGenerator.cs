@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using zaltanix.coreserver.controllers;
 using zaltanix.corebase;
 using zaltanix.localpushnotification;
-using zaltanix.staticdatamanager.controllers;
 using Zaltanix.IdleMarket.Market;
 using Zenject;
 using UnityEngine;

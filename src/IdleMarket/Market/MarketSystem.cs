@@ -12,8 +12,6 @@ using Zaltanix.IdleMarket.PathFinding;
 using Zaltanix.IdleMarket.People;
 using Zaltanix.IdleMarket.Pool;
 using Zaltanix.IdleMarket.Quests;
-using Zaltanix.IdleMarket.Researches;
-using Zaltanix.IdleMarket.Researches.Staff;
 using Zaltanix.IdleMarket.Saves;
 using Zaltanix.IdleMarket.Shops;
 using Zaltanix.IdleMarket.Utils;

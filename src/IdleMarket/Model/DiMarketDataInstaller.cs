@@ -1,5 +1,4 @@
 using Zaltanix.Core.Game;
-using Zaltanix.Game.Model;
 using Zaltanix.IdleMarket.Calls;
 using Zaltanix.IdleMarket.Saves;
 using UnityEngine;
@@ -20,7 +19,7 @@ namespace Zaltanix.IdleMarket.Model
 			// line serves unnamed requests through FromResolve instead of building another
 			// instance.
 			Container.BindAllInterfacesAndSelf<MarketGameDynamicModel>().WithId("localplayer").To<MarketGameDynamicModel>().AsSingle().NonLazy();
-			Container.BindAllInterfacesAndSelf<MarketGameDynamicModel>().To<MarketGameDynamicModel>().FromResolve();
+			Container.BindAllInterfacesAndSelf<MarketGameDynamicModel>().To<MarketGameDynamicModel>().FromResolve("localplayer");
 			Container.Bind<SaveSystem>().FromInstance(saveSystem).AsSingle();
 
 			Container.BindFactory<CallSaveData, CallSaveData.Factory>().NonLazy();

@@ -1,7 +1,5 @@
 using zaltanix.corebase;
 using Zaltanix.Core.Game.Base.Model.Quests;
-using Zaltanix.Game;
-using Zaltanix.Game.Model;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.PremiumResearch;
 using JetBrains.Annotations;

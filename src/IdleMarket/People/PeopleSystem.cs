@@ -59,7 +59,7 @@ namespace Zaltanix.IdleMarket.People
             _activePeople = new Dictionary<int, PeopleController>();
             _peopleToDelete = new List<int>();
 
-            PeopleModel[] peoples = _marketSystem.GetPeopleList();
+            var peoples = _marketSystem.GetPeopleList();
             foreach (var people in peoples)
             {
                 var clientController = new PeopleController(_marketSystem, people, GenerateNewPeopleView(), this, VIPSystem);

@@ -10,9 +10,11 @@ namespace Zaltanix.IdleMarket.Saves
         [Inject] private SaveSystem _saveSystem;
         [Inject(Id = "localplayer")] private UserModel _userModel;
         [Inject] private IMessageBusGlobalSubscriber _messageBus;
+        [Inject] private Model.MarketGameStaticModel _staticModel;
         
         private void CreateStartSave()
         {
+            _saveSystem.Save(SaveModel.CreateInitialModel(_staticModel));
         }
 
         protected override void DoStart()

@@ -1,5 +1,4 @@
 using Zaltanix.IdleMarket.Cars;
-using Zaltanix.IdleMarket.Cars.View;
 using Zaltanix.IdleMarket.Selection;
 using HutongGames.PlayMaker;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Zaltanix.IdleMarket.Cars;
 using Zaltanix.IdleMarket.People;
-using Zaltanix.IdleMarket.Shared;
 using Zaltanix.IdleMarket.UI;
 using Zaltanix.IdleMarket.UI.Popups;
 using zaltanix.input;

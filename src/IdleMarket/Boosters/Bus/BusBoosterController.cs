@@ -1,7 +1,6 @@
 using System;
 using DG.Tweening;
 using Zaltanix.Core.Game.Audio;
-using Zaltanix.IdleMarket.Common;
 using Zaltanix.IdleMarket.Model;
 using Zaltanix.IdleMarket.People;
 using UnityEngine;

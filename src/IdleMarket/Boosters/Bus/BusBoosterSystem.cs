@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Zaltanix.IdleMarket.Common;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.Model;
 using Zaltanix.IdleMarket.People;

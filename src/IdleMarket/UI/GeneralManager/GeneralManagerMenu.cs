@@ -3,7 +3,6 @@ using zaltanix.inapp;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.UI.Buttons;
 using zaltanix.ui;
-using Zaltanix.IdleMarket.Messaging.View;
 using zaltanix.coreserver.calls;
 using zaltanix.coreserver.calls.inapp;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zaltanix.IdleMarket.Utils.ExtensionMethods;
 using Sirenix.OdinInspector;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,0 +1,8 @@
+using Zaltanix.Messaging;
+
+namespace Zaltanix.Kernel
+{
+    public class GlobalMessageBus : MessageBus, IMessageBusGlobalSubscriber
+    {
+    }
+}

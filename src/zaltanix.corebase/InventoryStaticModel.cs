@@ -1,0 +1,9 @@
+namespace zaltanix.corebase
+{
+    /// <summary>
+    /// A static data table of the shared framework that this game does not fill.
+    /// </summary>
+    public class InventoryStaticModel
+    {
+    }
+}
