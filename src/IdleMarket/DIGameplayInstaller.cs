@@ -32,6 +32,7 @@ namespace Zaltanix.IdleMarket
         [SerializeField] private CarSystem _carSystem;
         [SerializeField] private MarketSystem _marketSystem;
         [SerializeField] private MoneyVanSystem _moneyVanSystem;
+        [SerializeField] private TutorialSystem _tutorialSystem;
         
         public override void InstallBindings()
         {
@@ -48,6 +49,9 @@ namespace Zaltanix.IdleMarket
             Container.Bind<CheckoutSystem>().FromInstance(_checkoutSystem); 
             Container.Bind<CarSystem>().FromInstance(_carSystem);
             Container.Bind<MoneyVanSystem>().FromInstance(_moneyVanSystem);
+            Container.Bind<TutorialSystem>().FromInstance(_tutorialSystem);
+            Container.Bind<Boosters.BoostersSystem>().AsSingle();
+            Container.Bind<Utils.ReviewSystem>().AsSingle().NonLazy();
             Container.Bind<QuestController>().AsSingle();
             Container.Bind<UnitWalkSystem>().AsSingle();
             

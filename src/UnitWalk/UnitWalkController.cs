@@ -23,6 +23,7 @@ namespace Zaltanix.UnitWalk
         private bool _walking;
         private bool _inActiveList;
         private bool _pendingAdd;
+        private readonly Queue<System.Action> _calculatedPaths = new Queue<System.Action>();
 
         public void Initialize(UnitWalkSystem system, Transform visual, IUnitWalkEvents listener, bool useCurves)
         {
@@ -30,7 +31,6 @@ namespace Zaltanix.UnitWalk
             if (_system != system || _visual != visual)
             {
                 jobHandle = system.AddNewUnit(visual);
-                _inActiveList = false;
             }
 
             _system = system;
@@ -38,9 +38,14 @@ namespace Zaltanix.UnitWalk
             _listener = listener;
         }
 
+        /// <summary>
+        /// The path is handed over on this unit's next Update, as an asynchronous path search would do, so
+        /// a walk that ends inside a path callback is not changed under its caller.
+        /// </summary>
         public void CalculatePath(Vector3 from, Vector3 to, System.Action<List<Vector3>> onDone)
         {
-            onDone(FindPath(from, to));
+            List<Vector3> path = FindPath(from, to);
+            _calculatedPaths.Enqueue(() => onDone(path));
         }
 
         public void MoveWithPathfinding(Vector3 from, Vector3 to, string fromKey = "", string toKey = "")
@@ -127,8 +132,10 @@ namespace Zaltanix.UnitWalk
             _listener.OnPathCompleted();
         }
 
+        /// <summary>Stops where the unit stands; a path still waiting to be handed over is dropped.</summary>
         public void ForceStopWalk()
         {
+            _calculatedPaths.Clear();
             UnitWalkSegment segment = _system.GetSegment(jobHandle);
             segment.inUse = 0;
             _system.SetSegment(jobHandle, segment);
@@ -148,6 +155,11 @@ namespace Zaltanix.UnitWalk
 
         private void Update()
         {
+            while (_calculatedPaths.Count > 0)
+            {
+                _calculatedPaths.Dequeue()();
+            }
+
             if (_pendingAdd)
             {
                 _pendingAdd = false;

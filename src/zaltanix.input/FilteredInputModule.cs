@@ -1,12 +1,13 @@
-using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace zaltanix.input
 {
     /// <summary>
-    /// The scene's input filter. While isFilterEnabled is set, only the GameObject named
-    /// clickableObject may react to a tap; the tapped objects' handlers ask it before reacting.
+    /// The EventSystem's input module with a filter: while isFilterEnabled is set, only the
+    /// GameObject named clickableObject may react to a tap; the tapped objects' handlers ask it
+    /// before reacting.
     /// </summary>
-    public class FilteredInputModule : MonoBehaviour
+    public class FilteredInputModule : StandaloneInputModule
     {
         public bool isFilterEnabled;
         public string clickableObject;

@@ -12,11 +12,3 @@ namespace EnhancedUI.EnhancedScroller
         void RefreshCellView();
     }
 }
-
-namespace EnhancedUI
-{
-    // The callers name the namespace EnhancedUI in a using and nothing in it; this marker makes it exist.
-    internal static class EnhancedUINamespace
-    {
-    }
-}

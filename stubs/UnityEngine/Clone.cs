@@ -1,7 +1,8 @@
 // Stand-in for Unity's Object.Instantiate, written for this project: clones a GameObject hierarchy with its
 // components. Fields are copied as Unity serializes them (public or [SerializeField], not [NonSerialized]; every
 // field of the engine stand-in's own types), deep for arrays, lists and [Serializable] classes; references to
-// objects inside the cloned hierarchy point at their clones.
+// objects inside the cloned hierarchy point at their clones. FillSerialized gives a new component's serialized
+// fields the empty values that the serializer would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,7 +17,7 @@ namespace UnityEngine
         private static readonly object Skip = new object();
         private static readonly MethodInfo MemberwiseCloneMethod = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
-        internal static Object Clone(Object original, Transform parent, bool worldPositionStays, (Vector3 pos, Quaternion rot)? placement)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcRoot = original is Component oc ? oc.gameObject : original as GameObject;
@@ -34,28 +35,19 @@ namespace UnityEngine
             foreach (var pair in map.Where(p => p.Key is Component).ToList())
                 CopyFields(pair.Key, pair.Value, map, 0);
 
-            Transform rt = root.transform, st = srcRoot.transform;
-            Vector3 wpos = st.position, wscale = st.lossyScale;
-            Quaternion wrot = st.rotation;
+            Transform rt = root.transform;
+            if (parent == null)
+            {
+                rt._localPosition = srcRoot.transform.position;
+                rt._localRotation = srcRoot.transform.rotation;
+            }
             ChangeHierarchy(root, () =>
             {
                 root._isAsset = false;
                 root._sceneHandle = parent != null ? parent.root.gameObject._sceneHandle : SceneManagement.SceneManager.CurrentHandle;
-                if (parent != null)
-                {
-                    rt._parent = parent;
-                    parent._children.Add(rt);
-                }
-                if (placement != null)
-                {
-                    rt.position = placement.Value.pos;
-                    rt.rotation = placement.Value.rot;
-                }
-                else if (parent != null && worldPositionStays)
-                {
-                    rt.position = wpos;
-                    rt.rotation = wrot;
-                }
+                if (parent == null) return;
+                rt._parent = parent;
+                parent._children.Add(rt);
             });
             return map[original];
         }
@@ -94,6 +86,28 @@ namespace UnityEngine
             return go;
         }
 
+        private static bool Serialized(FieldInfo f, bool engine) => !f.IsNotSerialized && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+
+        // What the serializer does for a new component: serialized strings, arrays, lists and [Serializable]
+        // classes (UnityEvents among them) that the constructor left null get an empty value.
+        internal static void FillSerialized(object target, int depth)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f, false) || f.GetValue(target) != null || depth > 10) continue;
+                    Type ft = f.FieldType;
+                    object v = ft == typeof(string) ? ""
+                        : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
+                        : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? Activator.CreateInstance(ft)
+                        : ft.IsClass && !ft.IsAbstract && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(ft)
+                            && !typeof(Delegate).IsAssignableFrom(ft) ? Activator.CreateInstance(ft, true) : null;
+                    if (v == null) continue;
+                    if (!(v is string || v is IEnumerable)) FillSerialized(v, depth + 1);
+                    f.SetValue(target, v);
+                }
+        }
+
         private static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             for (Type t = src.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
@@ -101,7 +115,7 @@ namespace UnityEngine
                 bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || !(engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (!Serialized(f, engine)) continue;
                     object v = CopyValue(f.GetValue(src), map, depth, engine);
                     if (v != Skip) f.SetValue(dst, v);
                 }

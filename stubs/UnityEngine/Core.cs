@@ -1,12 +1,11 @@
 // Stand-in for Unity's core services (UnityEngine: Debug, Application, Resources, PlayerPrefs, Screen, SystemInfo,
-// Input, RenderSettings) and the inspector attributes, written for this project.
+// Input, RenderSettings, UnityWebRequest.EscapeURL) and the inspector attributes, written for this project.
 // Stand-in-only settings: the environment variable UNITY_PERSISTENT_DATA_PATH names the folder that holds
 // Application.persistentDataPath and the PlayerPrefs file (default: <temp>/unity-persistent-data);
 // Resources.Register(path, asset) fills the registry that Resources.Load reads.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -15,24 +14,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         public static void Log(object message) => Write(LogType.Log, message);
-        public static void Log(object message, Object context) => Write(LogType.Log, message);
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, message);
-        public static void LogWarning(object message, Object context) => Write(LogType.Warning, message);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, message);
-        public static void LogError(object message, Object context) => Write(LogType.Error, message);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-        public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0) { }
 
         private static void Write(LogType type, object message)
         {
@@ -44,12 +30,11 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum SystemLanguage { English = 10, Unknown = 42 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
+        // Every Debug message (a test may count the errors).
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string condition, string stackTrace, LogType type) => logMessageReceived?.Invoke(condition, stackTrace, type);
@@ -64,20 +49,9 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static RuntimePlatform platform =>
             OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
-        public static string version => "1.0";
-        public static string identifier => "com.standin.game";
-        public static string productName => "Game";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         // Sends OnApplicationQuit to every running behaviour; the host calls it before it exits.
         public static void Quit() => EngineLoop.SendApplicationQuit();
@@ -95,74 +69,45 @@ namespace UnityEngine
         }
 
         internal static void Reset() => _assets.Clear();
-        public static Object Load(string path) => _assets.TryGetValue(path, out Object o) ? o : null;
-        public static Object Load(string path, Type type) => As(Load(path), type);
-        public static T Load<T>(string path) where T : Object => (T)As(Load(path), typeof(T));
-        public static T[] LoadAll<T>(string path) where T : Object
-            => _assets.Where(p => p.Key == path || p.Key.StartsWith(path.TrimEnd('/') + "/")).Select(p => As(p.Value, typeof(T))).OfType<T>().ToArray();
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
 
-        private static Object As(Object o, Type type)
+        // A component type loads the component of that type on the registered prefab.
+        public static T Load<T>(string path) where T : Object
         {
-            if (o == null || type.IsInstanceOfType(o)) return o;
-            return o is GameObject go && typeof(Component).IsAssignableFrom(type) ? go.GetComponent(type) : null;
+            if (!_assets.TryGetValue(path, out Object o) || o is T) return o as T;
+            return o is GameObject go && typeof(Component).IsAssignableFrom(typeof(T)) ? (T)(Object)go.GetComponent(typeof(T)) : null;
         }
     }
 
+    // Kept in PlayerPrefs.json in Application.persistentDataPath, written at each change so that a host that
+    // simply exits keeps them.
     public static class PlayerPrefs
     {
-        private static Dictionary<string, string> _values;
-        internal static void Reset() => _values = null;
+        private static Dictionary<string, int> _values;
         private static string FilePath => Path.Combine(Application.persistentDataPath, "PlayerPrefs.json");
 
-        private static Dictionary<string, string> Values
-        {
-            get
-            {
-                if (_values == null)
-                    _values = File.Exists(FilePath)
-                        ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath))
-                        : new Dictionary<string, string>();
-                return _values;
-            }
-        }
+        private static Dictionary<string, int> Values => _values ??= File.Exists(FilePath)
+            ? JsonSerializer.Deserialize<Dictionary<string, int>>(File.ReadAllText(FilePath))
+            : new Dictionary<string, int>();
 
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out string v) && v.StartsWith("i:") ? int.Parse(v.Substring(2)) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out string v) && v.StartsWith("f:") ? float.Parse(v.Substring(2), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out string v) && v.StartsWith("s:") ? v.Substring(2) : defaultValue;
-        public static void SetInt(string key, int value) => Set(key, "i:" + value);
-        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
-        public static void SetString(string key, string value) => Set(key, "s:" + value);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
-        // Written at each change, so that a host that simply exits keeps them.
+        internal static void Reset() => _values = null;
+        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out int v) ? v : defaultValue;
+        public static void SetInt(string key, int value)
+        {
+            Values[key] = value;
+            Save();
+        }
         public static void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
-        private static void Set(string key, string value) { Values[key] = value; Save(); }
     }
 
     public static class Screen
     {
         public static int width { get; set; } = 1080;
         public static int height { get; set; } = 1920;
-        public static float dpi => 160;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class SystemInfo
     {
         public static string deviceModel => "Stand-in device";
-        public static string deviceName => Environment.MachineName;
-        public static string deviceUniqueIdentifier => "standin-" + Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int systemMemorySize => 4096;
     }
 
     public static class Input
@@ -170,10 +115,9 @@ namespace UnityEngine
         internal static int _downFrame = -1;
         internal static bool _tapping;
         public static Vector3 mousePosition { get; internal set; }
+        // A tap (EngineLoop.Tap) presses and releases the left button within the next frame.
         public static bool GetMouseButtonDown(int button) => button == 0 && (_tapping || Time.frameCount == _downFrame);
-        public static bool GetMouseButton(int button) => GetMouseButtonDown(button);
         public static bool GetMouseButtonUp(int button) => GetMouseButtonDown(button);
-        public static int touchCount => 0;
     }
 
     public static class RenderSettings
@@ -184,37 +128,8 @@ namespace UnityEngine
     // ---- inspector attributes: markers only ----
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public sealed class HideInInspector : Attribute { }
-    public abstract class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class RangeAttribute : PropertyAttribute
-    {
-        public readonly float min, max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
-    }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteAlways : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
+    public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 }
 
 namespace UnityEngine.Networking
@@ -222,6 +137,5 @@ namespace UnityEngine.Networking
     public class UnityWebRequest
     {
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => System.Net.WebUtility.UrlDecode(s);
     }
 }

@@ -36,7 +36,6 @@ namespace UnityEngine
 
         public static GUILayoutOption Width(float width) => new GUILayoutOption("Width", width);
         public static GUILayoutOption Height(float height) => new GUILayoutOption("Height", height);
-        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("ExpandWidth", expand ? 1 : 0);
 
         public static void Box(string text, params GUILayoutOption[] options) => _current.Add("Box: " + text);
         public static void Label(string text, params GUILayoutOption[] options) => _current.Add("Label: " + text);
@@ -59,13 +58,11 @@ namespace UnityEngine
         }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void BeginVertical() { }
         public static void BeginVertical(string style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static void BeginHorizontal(params GUILayoutOption[] options) { }
-        public static void BeginHorizontal(string style, params GUILayoutOption[] options) { }
+        public static void BeginHorizontal() { }
         public static void EndHorizontal() { }
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
     }
 }

@@ -1,12 +1,11 @@
 // Stand-in for Unity's player loop, written for this project. This is not a Unity type: the host (or a test)
 // drives the engine stand-in through the static class EngineLoop:
 //   EngineLoop.Step(deltaTime)  advances one frame: Time, Start (before a behaviour's first Update), triggers, Update,
-//                               Invoke timers, coroutines, LateUpdate, OnGUI, end-of-frame coroutines, Destroy.
-//   EngineLoop.NewPrefab(name)  a GameObject that is an asset (like a prefab): no messages, not found by Find;
-//                               parent children to it before adding their components.
+//                               coroutines, LateUpdate, OnGUI, then Destroy.
 //   EngineLoop.Tap(gameObject)  a click on an object (see EventSystems.cs).
 //   EngineLoop.SendApplicationPause(bool)  OnApplicationPause/OnApplicationFocus to every running behaviour.
-//   EngineLoop.Reset()          destroys every object and forgets timers, prefabs, scenes and time (for tests).
+//   EngineLoop.Reset()          destroys every object and forgets prefabs, scenes and time (for tests).
+// Prefabs are GameObjects registered with Resources.Register: assets, with no messages, not found by Find.
 // Messages (Awake, OnEnable, Start, Update, ...) are methods of any visibility found by reflection, cached per type.
 using System;
 using System.Collections;
@@ -21,11 +20,9 @@ namespace UnityEngine
         private static readonly List<GameObject> _objects = new List<GameObject>();
         private static readonly List<Behaviour> _behaviours = new List<Behaviour>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        private static readonly List<(MonoBehaviour owner, string method, float at, float repeat)> _invokes = new List<(MonoBehaviour, string, float, float)>();
         private static readonly List<(Object obj, float at)> _destroyQueue = new List<(Object, float)>();
         private static readonly Dictionary<(Type, string), MethodInfo> _methods = new Dictionary<(Type, string), MethodInfo>();
 
-        public static GameObject NewPrefab(string name) => new GameObject(name, true);
 
         public static void Step(float deltaTime)
         {
@@ -36,15 +33,13 @@ namespace UnityEngine
             Physics.SimulateTriggers();
             foreach (Behaviour b in list)
                 if (b._started && b.IsRunning) Send(b, "Update");
-            RunInvokes();
-            RunCoroutines(false);
+            RunCoroutines();
             foreach (Behaviour b in list)
                 if (b._started && b.IsRunning) Send(b, "LateUpdate");
             GUILayout.BeginPass();
             foreach (Behaviour b in list)
                 if (b._started && b.IsRunning) Send(b, "OnGUI");
             GUILayout.EndPass();
-            RunCoroutines(true);
             foreach (var d in _destroyQueue.Where(d => d.at <= Time.time).ToList())
             {
                 _destroyQueue.Remove(d);
@@ -58,7 +53,6 @@ namespace UnityEngine
             _objects.Clear();
             _behaviours.Clear();
             _coroutines.Clear();
-            _invokes.Clear();
             _destroyQueue.Clear();
             Resources.Reset();
             SceneManagement.SceneManager.Reset();
@@ -115,8 +109,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        internal static object Call(Object target, string name, object[] args) => Send(target, name, args);
 
         // Runs `change` (activation or re-parenting) and then sends Awake/OnEnable or OnDisable to what it changed.
         internal static void ChangeHierarchy(GameObject go, Action change)
@@ -207,39 +199,18 @@ namespace UnityEngine
         {
             c._destroyed = true;
             if (c is Behaviour b) _behaviours.Remove(b);
-            if (c is MonoBehaviour mb)
-            {
-                StopCoroutines(mb, x => true);
-                CancelInvoke(mb, null);
-            }
-        }
-
-        // ---- Invoke ----
-        internal static void AddInvoke(MonoBehaviour mb, string method, float delay, float repeat) => _invokes.Add((mb, method, Time.time + delay, repeat));
-        internal static void CancelInvoke(MonoBehaviour mb, string method) => _invokes.RemoveAll(i => i.owner == (object)mb && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => _invokes.Any(i => i.owner == (object)mb && i.method == method);
-
-        private static void RunInvokes()
-        {
-            for (int i = 0; i < _invokes.Count; i++)
-            {
-                var inv = _invokes[i];
-                if (inv.at > Time.time) continue;
-                if (inv.repeat > 0) _invokes[i] = (inv.owner, inv.method, inv.at + inv.repeat, inv.repeat);
-                else _invokes.RemoveAt(i--);
-                if (inv.owner.IsRunning) Call(inv.owner, inv.method, Array.Empty<object>());
-            }
+            if (c is MonoBehaviour mb) StopCoroutines(mb, x => true);
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.IsRunning)
             {
                 Debug.LogError($"Coroutine couldn't be started because the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var c = new Coroutine(owner, routine, methodName);
+            var c = new Coroutine(owner, routine);
             _coroutines.Add(c);
             c.Advance();
             return c;
@@ -254,11 +225,11 @@ namespace UnityEngine
             }
         }
 
-        private static void RunCoroutines(bool endOfFrame)
+        private static void RunCoroutines()
         {
             foreach (Coroutine c in _coroutines.ToArray())
             {
-                if (!c.Done && c.Ready(endOfFrame)) c.Advance();
+                if (!c.Done && c.Ready()) c.Advance();
                 if (c.Done) _coroutines.Remove(c);
             }
         }
@@ -269,30 +240,24 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour Owner;
-        internal readonly IEnumerator Root;
-        internal readonly string MethodName;
         internal bool Done;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _wait;
         private int _frame;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator root, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator root)
         {
-            Owner = owner; Root = root; MethodName = methodName;
+            Owner = owner;
             _stack.Push(root);
         }
 
-        internal bool Ready(bool endOfFrame)
+        internal bool Ready()
         {
             switch (_wait)
             {
-                case WaitForEndOfFrame _: return endOfFrame;
-                case WaitForSeconds w: return !endOfFrame && Time.frameCount > _frame && Time.time >= w.ResumeAt;
-                case WaitForSecondsRealtime w: return !endOfFrame && Time.realtimeSinceStartup >= w.ResumeAt;
-                case CustomYieldInstruction y: return !endOfFrame && !y.keepWaiting;
-                case AsyncOperation op: return !endOfFrame && op.isDone && Time.frameCount > _frame;
-                case Coroutine co: return !endOfFrame && co.Done;
-                default: return !endOfFrame && Time.frameCount > _frame;
+                case WaitForSeconds w: return Time.frameCount > _frame && Time.time >= w.ResumeAt;
+                case Coroutine co: return co.Done;
+                default: return Time.frameCount > _frame;
             }
         }
 
@@ -316,9 +281,8 @@ namespace UnityEngine
                 if (!more) { _stack.Pop(); continue; }
                 object y = top.Current;
                 _frame = Time.frameCount;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { _stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { _stack.Push(nested); continue; }
                 if (y is WaitForSeconds ws) ws.ResumeAt = Time.time + ws.Seconds;
-                if (y is WaitForSecondsRealtime wr) wr.ResumeAt = Time.realtimeSinceStartup + wr.waitTime;
                 _wait = y;
                 return;
             }
@@ -333,70 +297,21 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { Seconds = seconds; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-        internal float ResumeAt;
-        public WaitForSecondsRealtime(float time) { waitTime = time; ResumeAt = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < ResumeAt;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
-
     // Scene loads finish at once in this stand-in, so every operation is done when it is handed out.
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; } = true;
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed
-        {
-            add => value(this);
-            remove { }
-        }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Time
     {
-        private static double _time, _unscaledTime;
+        private static double _time;
         public static float time => (float)_time;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => (float)_unscaledTime;
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
-        // Simulated: the sum of the unscaled frame steps, so that runs are repeatable.
-        public static float realtimeSinceStartup => unscaledTime;
 
         internal static void Reset()
         {
-            _time = _unscaledTime = 0;
+            _time = 0;
             deltaTime = unscaledDeltaTime = 0;
             frameCount = 0;
             timeScale = 1f;
@@ -406,7 +321,6 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = dt;
-            _unscaledTime += dt;
             deltaTime = dt * timeScale;
             _time += deltaTime;
         }

@@ -23,8 +23,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.GetComponentInParent<Rigidbody>();
     }
 
     public static class Physics
@@ -32,7 +30,6 @@ namespace UnityEngine
         public const int DefaultRaycastLayers = -5;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             hitInfo = default;
@@ -49,8 +46,6 @@ namespace UnityEngine
             }
             return hitInfo.collider != null;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
-            => Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
 
         private static readonly HashSet<(Collider, Collider)> _touching = new HashSet<(Collider, Collider)>();
 

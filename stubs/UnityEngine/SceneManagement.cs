@@ -10,28 +10,17 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode { Single, Additive }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal int _handle;
         internal Scene(int handle) { _handle = handle; }
         private SceneManager.SceneData Data => SceneManager.Data(_handle);
-        public int handle => _handle;
-        public string name => Data?.Name;
-        public string path => Data?.Name;
-        public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data?.Loaded ?? false;
-        public bool IsValid() => Data != null;
-        public int rootCount => GetRootGameObjects().Length;
         public GameObject[] GetRootGameObjects()
         {
             int h = _handle;
             return EngineLoop.LiveObjects().Where(g => g.transform.parent == null && g._sceneHandle == h).ToArray();
         }
-        public static bool operator ==(Scene a, Scene b) => a._handle == b._handle;
-        public static bool operator !=(Scene a, Scene b) => a._handle != b._handle;
-        public bool Equals(Scene other) => _handle == other._handle;
-        public override bool Equals(object o) => o is Scene s && Equals(s);
-        public override int GetHashCode() => _handle;
     }
 
     public static class SceneManager
@@ -49,10 +38,6 @@ namespace UnityEngine.SceneManagement
         private static readonly SceneData _dontDestroy = new SceneData { Name = "DontDestroyOnLoad", Handle = DontDestroyHandle, BuildIndex = -1, Loaded = true };
         private static int _active = 1;
         private static int? _building;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
 
         // Stand-in only: makes a scene known by name; `build` creates its objects each time it loads.
         public static void Register(string name, Action build = null)
@@ -72,31 +57,20 @@ namespace UnityEngine.SceneManagement
 
         internal static int CurrentHandle => _building ?? _active;
         internal static SceneData Data(int handle) => handle == DontDestroyHandle ? _dontDestroy : _scenes.FirstOrDefault(s => s.Handle == handle);
-        internal static Scene ByHandle(int handle) => new Scene(handle);
 
-        public static int sceneCount => _scenes.Count(s => s.Loaded);
-        public static int sceneCountInBuildSettings => _scenes.Count;
-        public static Scene GetActiveScene() => new Scene(_active);
-        public static Scene GetSceneAt(int index) => new Scene(_scenes.Where(s => s.Loaded).ElementAt(index).Handle);
         public static Scene GetSceneByName(string name) => new Scene(_scenes.FirstOrDefault(s => s.Name == name)?.Handle ?? 0);
-        public static Scene GetSceneByBuildIndex(int index) => new Scene(_scenes.FirstOrDefault(s => s.BuildIndex == index)?.Handle ?? 0);
 
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded) return false;
-            Scene old = GetActiveScene();
             _active = scene._handle;
-            activeSceneChanged?.Invoke(old, scene);
             return true;
         }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(sceneName), mode);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(sceneBuildIndex), mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Load(Find(sceneName), mode); return new AsyncOperation(); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Load(Find(sceneBuildIndex), mode); return new AsyncOperation(); }
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(Find(sceneName));
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(Find(sceneBuildIndex));
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(Data(scene._handle));
 
         private static SceneData Find(string name) => _scenes.FirstOrDefault(s => s.Name == name) ?? throw new ArgumentException($"Scene '{name}' is not known (SceneManager.Register).");
         private static SceneData Find(int index) => _scenes.FirstOrDefault(s => s.BuildIndex == index) ?? throw new ArgumentException($"Scene {index} is not known (SceneManager.Register).");
@@ -111,7 +85,6 @@ namespace UnityEngine.SceneManagement
             _building = d.Handle;
             try { d.Build?.Invoke(); }
             finally { _building = previous; }
-            sceneLoaded?.Invoke(new Scene(d.Handle), mode);
         }
 
         private static AsyncOperation Unload(SceneData d)
@@ -120,7 +93,6 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject root in new Scene(d.Handle).GetRootGameObjects()) EngineLoop.DestroyNow(root);
             d.Loaded = false;
             if (_active == d.Handle) _active = _scenes.FirstOrDefault(s => s.Loaded)?.Handle ?? _active;
-            sceneUnloaded?.Invoke(new Scene(d.Handle));
             return new AsyncOperation();
         }
     }

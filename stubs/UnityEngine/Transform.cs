@@ -1,15 +1,12 @@
 // Stand-in for Unity's UnityEngine.Transform and RectTransform, written for this project: a real hierarchy with
 // local/world position, rotation and scale, sibling order, Find by path, and activation changes on re-parenting.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform _parent;
         [NonSerialized] internal List<Transform> _children = new List<Transform>();
@@ -17,12 +14,9 @@ namespace UnityEngine
         [NonSerialized] internal Quaternion _localRotation = Quaternion.identity;
         [NonSerialized] internal Vector3 _localScale = Vector3.one;
 
-        public bool hasChanged { get; set; }
-
-        public Vector3 localPosition { get => _localPosition; set { _localPosition = value; hasChanged = true; } }
-        public Quaternion localRotation { get => _localRotation; set { _localRotation = value; hasChanged = true; } }
-        public Vector3 localScale { get => _localScale; set { _localScale = value; hasChanged = true; } }
-        public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+        public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
+        public Vector3 localScale { get => _localScale; set => _localScale = value; }
 
         public Vector3 position
         {
@@ -34,12 +28,9 @@ namespace UnityEngine
             get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
             set => localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
 
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.LookRotation(Vector3.Cross(value, Vector3.up)) ; }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.LookRotation(Vector3.Cross(Vector3.right, value), value); }
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -47,28 +38,11 @@ namespace UnityEngine
             Vector3 s = lossyScale, v = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x != 0 ? v.x / s.x : 0, s.y != 0 ? v.y / s.y : 0, s.z != 0 ? v.z / s.z : 0);
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-        public void Translate(Vector3 t) => Translate(t, Space.Self);
-        public void Translate(Vector3 t, Space space) => position += space == Space.World ? t : TransformDirection(t);
-        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-        public void Rotate(Vector3 euler, Space space)
-        {
-            Quaternion q = Quaternion.Euler(euler);
-            if (space == Space.Self) localRotation = _localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(Vector3 axis, float angle) => localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-        public void LookAt(Transform target) => LookAt(target.position);
-        public void LookAt(Vector3 worldPosition) { if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position); }
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
         public Transform root => _parent == null ? this : _parent.root;
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -76,13 +50,11 @@ namespace UnityEngine
             _parent._children.Insert(Math.Max(0, Math.Min(index, _parent._children.Count)), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t._parent) if (t == p) return true;
             return false;
         }
-        public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.SetParent(null); }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -90,12 +62,13 @@ namespace UnityEngine
             if (ReferenceEquals(p, _parent)) return;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
+            int scene = root.gameObject._sceneHandle;
             EngineLoop.ChangeHierarchy(gameObject, () =>
             {
                 _parent?._children.Remove(this);
                 _parent = p;
                 p?._children.Add(this);
-                if (p == null) gameObject._sceneHandle = SceneManagement.SceneManager.CurrentHandle;
+                if (p == null) gameObject._sceneHandle = scene;
             });
             if (worldPositionStays)
             {
@@ -117,8 +90,6 @@ namespace UnityEngine
             }
             return cur;
         }
-
-        public IEnumerator GetEnumerator() => _children.ToList().GetEnumerator();
 
         internal IEnumerable<Transform> Subtree()
         {
@@ -142,16 +113,10 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-            => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-
-        public enum Axis { Horizontal, Vertical }
     }
 
     public static class RectTransformUtility

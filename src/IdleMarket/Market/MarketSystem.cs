@@ -559,6 +559,7 @@ namespace Zaltanix.IdleMarket.Market
         public void EnterToParking(int newId, PeopleController peopleController, PeopleModel peopleModel)
         {
             _model.people.Add(newId, peopleModel);
+            _model.InParkingCounter++;
 
             peopleController.EnterParking();
         }

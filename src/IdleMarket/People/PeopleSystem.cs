@@ -97,6 +97,7 @@ namespace Zaltanix.IdleMarket.People
             clientController.Initialize();
 
             _activePeople.Add(id, clientController);
+            _marketSystem.EnterToParking(id, clientController, peopleModel);
             return clientController;
         }
 
@@ -129,6 +130,7 @@ namespace Zaltanix.IdleMarket.People
 
             var vipController = VIPSystem.CreatePerson(id);
             _activePeople.Add(id, vipController);
+            _marketSystem.EnterVIPZone(vipController);
 
             return vipController;
         }

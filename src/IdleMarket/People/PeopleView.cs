@@ -6,7 +6,6 @@ using DG.Tweening;
 using Sirenix.OdinInspector;
 using System;
 using System.Collections.Generic;
-using com.ootii.Geometry;
 using Zaltanix.IdleMarket.Shops;
 using Zaltanix.IdleMarket.UI;
 using Zaltanix.IdleMarket.VIP;

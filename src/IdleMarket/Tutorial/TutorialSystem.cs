@@ -21,7 +21,7 @@ namespace Zaltanix.IdleMarket.Tutorial
     public class TutorialSystem : MonoBehaviour
     {
         [Serializable]
-        private class TutorialGraph
+        public class TutorialGraph
         {
             public ETutorial Id;
             // Its GameObject stays inactive until the tutorial starts.
