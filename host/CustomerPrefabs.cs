@@ -12,6 +12,7 @@ using Zaltanix.IdleMarket.Generators;
 using Zaltanix.IdleMarket.Market;
 using Zaltanix.IdleMarket.Parking;
 using Zaltanix.IdleMarket.People;
+using Zaltanix.IdleMarket.Selection;
 using Zaltanix.IdleMarket.Shops;
 using Zaltanix.IdleMarket.Ticket;
 using Zaltanix.IdleMarket.UI.Widgets;
@@ -65,6 +66,7 @@ namespace IdleMarket.Host
             var checkoutModel = Prefab("Restaurant/checkout/checkout_lvl_1", typeof(GeneratorVisualModel)).GetComponent<GeneratorVisualModel>();
             checkoutModel.pointCustomer = new[] { Point(checkoutModel.transform, "Customer", 0f, -1f) };
             checkoutModel.indexLabel = null;
+            Select(checkoutModel.transform, 0f, 0f, SelectController.eType.CHECKOUT, 1.5f, 1.5f);
             Ticket("Restaurant/ticket/ticket_lvl_1");
             Ticket("Restaurant/ticket/ticket_lvl_2");
         }
@@ -138,6 +140,7 @@ namespace IdleMarket.Host
             {
                 Point(lane.transform, "Slot", -20f + 3f * i, -15f, typeof(ParkingSlot));
             }
+            Select(root, 30f, -12f, SelectController.eType.PARKING, 4f, 4f);
             if (level == 9)
             {
                 // Opened by the parking's employees past 9: cars go down west of the lane, people come up there.
@@ -179,6 +182,7 @@ namespace IdleMarket.Host
             }
             Move(model.manager, x, z + 5f);
             model.waitingPosition = new[] { Point(root, "Waiting", x, z - 3f) };
+            Select(root, x, z, SelectController.eType.ZONE, 6f, 4f);
         }
 
         /// <summary>The checkouts in a row east of the exit, the queue zone north of them.</summary>
@@ -188,6 +192,15 @@ namespace IdleMarket.Host
             Set(model, "_checkoutPoints", Enumerable.Range(0, 8).Select(i => Point(model.transform, "Checkout", 6f + 2f * i, 0f)).ToArray());
             model.checkoutWaitZone = Point(model.transform, "WaitZone", 13f, 5f, typeof(BoxCollider)).GetComponent<BoxCollider>();
             model.checkoutWaitZone.size = new Vector3(6f, 1f, 3f);
+        }
+
+        /// <summary>What a tap on the generator selects (SelectSystem): a box over it, above the flat zones.</summary>
+        private static void Select(Transform parent, float x, float z, SelectController.eType type, float width, float depth)
+        {
+            Transform select = Point(parent, "Select", x, z, typeof(BoxCollider), typeof(SelectController));
+            select.GetComponent<SelectController>().type = type;
+            select.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
+            select.GetComponent<BoxCollider>().size = new Vector3(width, 2f, depth);
         }
 
         /// <summary>A child point at local (x, 0, z), with the given components.</summary>

@@ -52,11 +52,8 @@ namespace IdleMarket.Host
             project.Run();
 
             SceneManager.Register(MarketScene, BuildMarketScene);
-            for (int evolution = 1; evolution <= 4; evolution++)
-            {
-                SceneManager.Register("Market - Decorations " + evolution);
-            }
             Prefabs.Register();
+            GameplayScene.Register();
         }
 
         /// <summary>The kernel enters the market scene; `onStarted` runs when its start-up tasks have completed.</summary>
@@ -103,8 +100,9 @@ namespace IdleMarket.Host
         private static void BuildMarketScene()
         {
             Placeholders.Scene<AstarPath>("AstarPath");
-            Placeholders.Scene<Camera>("Main Camera").gameObject.tag = "MainCamera";
+            Placeholders.Scene("Main Camera", typeof(Camera), typeof(WorldCameraMovement)).tag = "MainCamera";
             Placeholders.Scene<Canvas>("Canvas");
+            Placeholders.Scene<GameplaySystem>("GameplaySystem"); // before SaveSystem, whose gameplaySystem points at it
             var audio = Placeholders.Scene<AudioSystem>("AudioSystem");
             var save = Placeholders.Scene<SaveSystem>("SaveSystem");
             Placeholders.Scene("MarketSystem", typeof(MarketView), typeof(MarketSystem));
@@ -115,7 +113,6 @@ namespace IdleMarket.Host
             Tutorials(Placeholders.Scene<TutorialSystem>("TutorialSystem"));
             UiScene.Build();
             GameplayScene.Build();
-            Placeholders.Scene<GameplaySystem>("GameplaySystem");
             Placeholders.Scene("SceneController", typeof(TaskLoadSave), typeof(TaskStartGame), typeof(TaskShowWelcomeBackMenu));
 
             GameObject contextObject = Placeholders.Scene("SceneContext", typeof(SceneContext), typeof(DIGameplayInstaller),

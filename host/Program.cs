@@ -9,11 +9,17 @@ namespace IdleMarket.Host
     /// The start: `dotnet run --project host -- [game seconds]` loads the market scene, runs the kernel's
     /// start-up tasks and advances the frame loop for the given game seconds, printing a status line now and then.
     /// The save is kept in the folder that UNITY_PERSISTENT_DATA_PATH names, so a second run continues the first.
+    /// `dotnet run --project host -- samples` runs the example of the sample UI instead (SamplesExample).
     /// </summary>
     public static class Program
     {
         public static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "samples")
+            {
+                SamplesExample.Run(Console.WriteLine);
+                return 0;
+            }
             float seconds = args.Length > 0 ? float.Parse(args[0], CultureInfo.InvariantCulture) : 60f;
             GameScene.Load();
             bool started = false;

@@ -108,6 +108,7 @@ namespace Zaltanix.IdleMarket
         {
             _unitWalkSystem.Initialize(Time.time);
 
+            _pauseButton.onClick.RemoveListener(OnPauseButtonClicked);
             _pauseButton.onClick.AddListener(OnPauseButtonClicked);
 
             Application.targetFrameRate = 60;

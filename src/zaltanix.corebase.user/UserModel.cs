@@ -12,7 +12,7 @@ namespace zaltanix.corebase.user
     {
         public string Id;
         public string nick;
-        public Dictionary<string, ResourceModel> resources = new Dictionary<string, ResourceModel>();
+        public Dictionary<string, ResourceModel> resources = new Dictionary<string, ResourceModel> { ["gems"] = new ResourceModel() };
 
         /// <summary>
         /// Server time (seconds) of the last save kept on the server; 0 or less when there is none.

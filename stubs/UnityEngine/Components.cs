@@ -1,6 +1,7 @@
 // Stand-in for Unity's built-in components and assets (Camera, Animator, Animation, AudioSource, ParticleSystem,
 // renderers, colliders, Material, Texture, Sprite, Mesh, Canvas, CanvasGroup ...), written for this project.
-// They keep the state that the code sets and reads; nothing is drawn, heard or animated.
+// They keep the state that the code sets and reads; nothing is drawn, heard or animated (the Animator only raises
+// the clips' animation events that the host gives it).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,11 +80,35 @@ namespace UnityEngine
         }
     }
 
+    // Keeps its bool parameters. The clips' animation events (assets here) are given by the host with AddEvent:
+    // when a bool turns to the given value, the clip that the transition plays sends `function` to the
+    // object's behaviours `length` seconds later, as Unity does; Play(state, layer, t) jumps past pending events.
     public class Animator : Behaviour
     {
-        public void SetBool(string name, bool value) { }
+        [NonSerialized] private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
+        [NonSerialized] private readonly List<(string parameter, bool value, float length, string function)> _events = new List<(string, bool, float, string)>();
+        [NonSerialized] private readonly List<(float at, string function)> _pending = new List<(float, string)>();
+
+        // Stand-in only: an animation event of the clip played when `parameter` turns to `value`.
+        public void AddEvent(string parameter, bool value, float length, string function) => _events.Add((parameter, value, length, function));
+        public bool GetBool(string name) => _bools.TryGetValue(name, out bool v) && v;
+        public void SetBool(string name, bool value)
+        {
+            if (_bools.TryGetValue(name, out bool old) && old == value) return;
+            _bools[name] = value;
+            foreach (var e in _events.Where(e => e.parameter == name && e.value == value)) _pending.Add((Time.time + e.length, e.function));
+        }
         public void SetTrigger(string name) { }
-        public void Play(string stateName, int layer, float normalizedTime) { }
+        public void Play(string stateName, int layer, float normalizedTime) => _pending.Clear();
+
+        private void Update()
+        {
+            foreach (var p in _pending.Where(p => p.at <= Time.time).ToList())
+            {
+                _pending.Remove(p);
+                foreach (MonoBehaviour b in GetComponents<MonoBehaviour>()) EngineLoop.Send(b, p.function);
+            }
+        }
     }
 
     public class ParticleSystem : Component

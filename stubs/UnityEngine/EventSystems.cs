@@ -1,11 +1,13 @@
 // Stand-in for Unity's UnityEngine.EventSystems and pointer input, written for this project.
 // Stand-in only: EngineLoop.Tap(gameObject) is a click on that object, for the host or a test. It sets the pointer
-// (Input.mousePosition: the object's point seen by Camera.main, if any) and the left button pressed and released
-// for the next frame (Input.GetMouseButtonDown/Up), then, if the object is active and no CanvasGroup above it
-// blocks raycasts, sends at once IPointerDownHandler and IPointerClickHandler (each to the
+// (Input.mousePosition: the object's point seen by Camera.main, if any) and, if the object is active and no
+// CanvasGroup above it blocks raycasts, sends at once IPointerDownHandler and IPointerClickHandler (each to the
 // first handler from the object upwards, as the EventSystem does; Button.onClick runs through this when the
 // button is interactable) and, for a world object (no RectTransform), the OnMouseDown and OnMouseUpAsButton
-// messages to the object that holds its collider (the object or its first child with one; none without). EventSystem.IsPointerOverGameObject() is true while a tapped object is a UI object.
+// messages to the object that holds its collider (the object or its first child with one; none without).
+// A tap that no pointer handler took also reads as the left button pressed and released during the next frame
+// (Input.GetMouseButtonDown/Up), for code that polls the mouse (a world tap); a UI tap is used up by its handler.
+// EventSystem.IsPointerOverGameObject() is true while a tapped object is a UI object.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -102,8 +104,11 @@ namespace UnityEngine
                 : col is SphereCollider sph ? sph.transform.TransformPoint(sph.center) : target.transform.position;
             bool ui = target.transform is RectTransform;
             Input.mousePosition = ui || cam == null ? point : cam.WorldToScreenPoint(point);
-            Input._downFrame = Time.frameCount + 1;
-            if (!target.activeInHierarchy || ui && BlockedByCanvasGroup(target.transform)) return false;
+            if (!target.activeInHierarchy || ui && BlockedByCanvasGroup(target.transform))
+            {
+                Input._downFrame = Time.frameCount + 1;
+                return false;
+            }
 
             _tapped = target;
             _tappedFrame = Time.frameCount + 1;
@@ -117,8 +122,9 @@ namespace UnityEngine
                     pointerEnter = target,
                     pressEventCamera = ui ? null : cam,
                 };
-                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
-                ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+                GameObject down = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerDownHandler);
+                GameObject click = ExecuteEvents.ExecuteHierarchy(target, data, ExecuteEvents.pointerClickHandler);
+                if (down == null && click == null) Input._downFrame = Time.frameCount + 1;
                 if (!ui && col != null && col.enabled && col.gameObject.activeInHierarchy)
                 {
                     foreach (MonoBehaviour mb in col.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Send(mb, "OnMouseDown");

@@ -68,15 +68,22 @@ namespace UnityEngine.SceneManagement
         }
 
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(sceneName), mode);
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Load(Find(sceneName), mode); return new AsyncOperation(); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(sceneName), mode);
         public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(Find(sceneName));
         public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(Find(sceneBuildIndex));
 
-        private static SceneData Find(string name) => _scenes.FirstOrDefault(s => s.Name == name) ?? throw new ArgumentException($"Scene '{name}' is not known (SceneManager.Register).");
-        private static SceneData Find(int index) => _scenes.FirstOrDefault(s => s.BuildIndex == index) ?? throw new ArgumentException($"Scene {index} is not known (SceneManager.Register).");
-
-        private static void Load(SceneData d, LoadSceneMode mode)
+        // An unknown scene is logged as an error and not loaded, as the engine does (register it with Register).
+        private static SceneData Find(string name) => Known(_scenes.FirstOrDefault(s => s.Name == name), name);
+        private static SceneData Find(int index) => Known(_scenes.FirstOrDefault(s => s.BuildIndex == index), index);
+        private static SceneData Known(SceneData d, object key)
         {
+            if (d == null) Debug.LogError($"Scene '{key}' couldn't be loaded because it is not known (SceneManager.Register).");
+            return d;
+        }
+
+        private static AsyncOperation Load(SceneData d, LoadSceneMode mode)
+        {
+            if (d == null) return null;
             if (mode == LoadSceneMode.Single)
                 foreach (SceneData s in _scenes.Where(s => s.Loaded).ToList()) Unload(s);
             d.Loaded = true;
@@ -85,6 +92,7 @@ namespace UnityEngine.SceneManagement
             _building = d.Handle;
             try { d.Build?.Invoke(); }
             finally { _building = previous; }
+            return new AsyncOperation();
         }
 
         private static AsyncOperation Unload(SceneData d)

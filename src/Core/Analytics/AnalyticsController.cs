@@ -113,6 +113,8 @@ namespace Zaltanix.Core.Analytics
 		}
 
 		private void OnGameGoesToBackground(IMessageBusEvent eventData)
-		{ }
+		{
+			Pause();
+		}
 	}
 }

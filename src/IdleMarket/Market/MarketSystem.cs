@@ -499,8 +499,6 @@ namespace Zaltanix.IdleMarket.Market
             AddMoneyAmount(val);
             Vector3 feedbackPos = PeopleSystem.GetWorldPosition(peopleId);
             VisualFeedback.ShowMoneyFeedback(val, feedbackPos);
-
-            AddToStatistic("REACH_MONEY", val);
         }
 
         public void AddMoneyAmount(double money)

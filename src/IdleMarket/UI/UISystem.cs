@@ -115,11 +115,12 @@ namespace Zaltanix.IdleMarket.UI
             if (CurrentMenu != null && CurrentMenu != menu)
                 HideCurrentMenu();
 
+            // Active first: the displayers collect their active nodes when they initialize.
+            menu.gameObject.SetActive(true);
             if (!menu.IsInitialized)
                 menu.Initialize();
 
             CurrentMenu = menu;
-            menu.gameObject.SetActive(true);
             menu.ShowAnimated();
             menu.GetFocus();
         }

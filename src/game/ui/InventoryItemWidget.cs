@@ -192,8 +192,8 @@ public class InventoryItemWidget : MonoBehaviour, IPointerClickHandler, IPointer
                 return;
             }
             
-            newSlot.SetItem(this);
             slot.SetItem(null);
+            newSlot.SetItem(this);
        }
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for the remote game server behind the zaltanix.coreserver calls, run in process. It keeps
 // each saved game in a file in DataFolder (so that a later run gets it back), answers loads with it,
-// gives the server time from this machine's clock, refuses purchase validations (there is no store
-// here) and answers every other command with plain success.
+// gives the server time from this machine's clock, answers an error for a saved file that it cannot read,
+// refuses purchase validations (there is no store here) and answers every other command with plain success.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -18,6 +18,7 @@ namespace Services.GameServer
         // Values of the "error" field of an answer whose result is Error.
         public const int ErrorNoGameData = 1;
         public const int ErrorPurchaseNotValidated = 2;
+        public const int ErrorUnreadableGameData = 3;
 
         /// <summary>The folder where the saved games are kept.</summary>
         public static string DataFolder { get; set; } = Path.Combine(AppContext.BaseDirectory, "GameServerData");
@@ -52,7 +53,7 @@ namespace Services.GameServer
             }
             else
             {
-                answer["result"] = Success;
+                answer["result"] = answer.ContainsKey("error") ? Error : Success;
             }
 
             return answer.ToJsonString();
@@ -75,11 +76,22 @@ namespace Services.GameServer
             return new JsonObject { ["data_time"] = save["data_time"].GetValue<int>() };
         }
 
-        // Null (an error answer) when nothing was saved under that name.
+        // Null (an error answer) when nothing was saved under that name; an error when the saved file is unreadable.
         private static JsonObject LoadData(IDictionary<string, string> parameters)
         {
             string path = SavePath(parameters);
-            return File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : null;
+            if (!File.Exists(path))
+            {
+                return null;
+            }
+            try
+            {
+                return JsonNode.Parse(File.ReadAllText(path)).AsObject();
+            }
+            catch (System.Text.Json.JsonException)
+            {
+                return new JsonObject { ["error"] = ErrorUnreadableGameData };
+            }
         }
     }
 }
