@@ -142,10 +142,12 @@ namespace IdleMarket.Tests
             int employees = grocery.employeesBought;
             _market.BuyEmployeeToGenerator("GROCERY");
             Assert.Equal(employees, grocery.employeesBought);
-            Model.money = 1e6;
+            Assert.DoesNotContain("hire", _events);
             double cost = grocery.GetCostNextEmployee();
+            Model.money = cost;
             _market.BuyEmployeeToGenerator("GROCERY");
-            Assert.Equal((employees + 1, 1e6 - cost), (grocery.employeesBought, Model.money));
+            Assert.Equal((employees + 1, 0.0), (grocery.employeesBought, Model.money));
+            Assert.Contains("hire", _events);
 
             Model.money = 0;
             Assert.False(_market.LevelUpResearch("GROCERY"));

@@ -382,13 +382,15 @@ namespace Zaltanix.IdleMarket.Market
         {
             GeneratorModel g = _model.zones[zone];
             double cost = g.GetCostNextEmployee();
-            if (_model.money > cost)
+            if (_model.money < cost)
             {
-                _model.money -= cost;
-                g.employeesBought++;
-                _model.generatorControllers[zone].RefreshVisuals();
-                _model.generatorControllers[zone].Init(g);
+                return;
             }
+
+            _model.money -= cost;
+            g.employeesBought++;
+            _model.generatorControllers[zone].RefreshVisuals();
+            _model.generatorControllers[zone].Init(g);
 
             if (zone == "PARKING")
             {
