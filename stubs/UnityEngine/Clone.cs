@@ -86,7 +86,7 @@ namespace UnityEngine
             return go;
         }
 
-        private static bool Serialized(FieldInfo f, bool engine) => !f.IsNotSerialized && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+        private static bool Serialized(FieldInfo f, bool engine) => !f.IsDefined(typeof(NonSerializedAttribute)) && (engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 
         // What the serializer does for a new component: serialized strings, arrays, lists and [Serializable]
         // classes (UnityEvents among them) that the constructor left null get an empty value.
