@@ -11,6 +11,7 @@ using Zaltanix.IdleMarket.Model;
 using Zaltanix.IdleMarket.Parking;
 using Zaltanix.IdleMarket.People;
 using Zaltanix.IdleMarket.PremiumResearch;
+using Zaltanix.IdleMarket.Utils.Audio;
 using Zaltanix.Messaging;
 
 namespace IdleMarket.Tests
@@ -45,8 +46,11 @@ namespace IdleMarket.Tests
             bus.Subscribe<PeopleSpawnedFromCarEvent>(e => car ??= ((PeopleSpawnedFromCarEvent)e).Car);
             double money = model.money;
 
-            GameScene.Run(45f);
+            bool eating = false;
+            GameScene.Run(45f, everySecond: _ => eating |= UnityEngine.Object.FindObjectsOfType<PeopleView>()
+                .Any(view => view.GetComponentInChildren<AmbientSound>()?.isPlaying == true));
 
+            Assert.True(eating);
             Assert.NotNull(car);
             Assert.Null(car.View);
             Assert.True(model.customersServed >= 1);

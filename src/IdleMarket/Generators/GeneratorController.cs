@@ -81,6 +81,7 @@ namespace Zaltanix.IdleMarket.Generators
 
                 _model.occupiedTables[table.index] = customer.GetId();
                 customer.RefresTable(table);
+                customer.ComeToShop(this, table.entryPoint.position);
                 employee.SetCustomer(customer);
             }
         }
