@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Zaltanix.IdleMarket.Behaviours;
@@ -38,15 +37,15 @@ namespace IdleMarket.Host
             People("PeopleVIPView", typeof(PeopleVIPView));
             Car("CarView", typeof(CarView));
             Car("CarVIPView", typeof(CarVIPView));
-            Prefab("ParkingController", typeof(ParkingController), typeof(ParkingView));
-            Prefab("GeneratorController", typeof(GeneratorController), typeof(GeneratorView));
-            GameObject checkout = Prefab("CheckoutController", typeof(CheckoutController), typeof(GeneratorView));
+            Placeholders.Prefab("ParkingController", typeof(ParkingController), typeof(ParkingView));
+            Placeholders.Prefab("GeneratorController", typeof(GeneratorController), typeof(GeneratorView));
+            GameObject checkout = Placeholders.Prefab("CheckoutController", typeof(CheckoutController), typeof(GeneratorView));
             Point(checkout.transform, "Audio", 0f, 0f, typeof(AudioSource));
-            Set(checkout.GetComponent<CheckoutController>(), "displacementQueue", new Vector3(0f, 0f, -1.2f));
-            Prefab("EmployeeProgressWidget", typeof(RectTransform), typeof(CanvasGroup), typeof(EmployeeProgressWidget))
+            Placeholders.Set(checkout.GetComponent<CheckoutController>(), "displacementQueue", new Vector3(0f, 0f, -1.2f));
+            Placeholders.Prefab("EmployeeProgressWidget", typeof(RectTransform), typeof(CanvasGroup), typeof(EmployeeProgressWidget))
                 .GetComponent<EmployeeProgressWidget>().RaycastCamera = null;
-            Prefab("MoneyFeedback", typeof(TextMeshPro));
-            Prefab("BusBoosterView", typeof(BusBoosterView), typeof(SplineMovable), typeof(Animator));
+            Placeholders.Prefab("MoneyFeedback", typeof(TextMeshPro));
+            Placeholders.Prefab("BusBoosterView", typeof(BusBoosterView), typeof(SplineMovable), typeof(Animator));
 
             for (int level = 1; level <= 9; level++)
             {
@@ -63,7 +62,7 @@ namespace IdleMarket.Host
                     Shop($"Restaurant/shops/{Shops[shop]}_lvl_{level}", -16f + 8f * shop, 12f);
                 }
             }
-            var checkoutModel = Prefab("Restaurant/checkout/checkout_lvl_1", typeof(GeneratorVisualModel)).GetComponent<GeneratorVisualModel>();
+            var checkoutModel = Placeholders.Prefab("Restaurant/checkout/checkout_lvl_1", typeof(GeneratorVisualModel)).GetComponent<GeneratorVisualModel>();
             checkoutModel.pointCustomer = new[] { Point(checkoutModel.transform, "Customer", 0f, -1f) };
             checkoutModel.indexLabel = null;
             Select(checkoutModel.transform, 0f, 0f, SelectController.eType.CHECKOUT, 1.5f, 1.5f);
@@ -71,31 +70,22 @@ namespace IdleMarket.Host
             Ticket("Restaurant/ticket/ticket_lvl_2");
         }
 
-        /// <summary>A prefab whose references are its own blank children: its components are no scene objects, so
-        /// neither a later prefab nor the scene may point at them.</summary>
-        private static GameObject Prefab(string path, params Type[] components)
-        {
-            GameObject prefab = Placeholders.Prefab(path, components);
-            Placeholders.Forget();
-            return prefab;
-        }
-
         /// <summary>A group of up to four people: each Man walks, animates and wears one of the meshes.</summary>
         private static void People(string path, Type view)
         {
-            var people = (PeopleView)Prefab(path, view).GetComponent(view);
-            Set(people, "_paySounds", new[] { new AudioClip() });
-            var sounds = Get<ShopRelatedSounds>(people, "_eatingSounds");
-            Set(sounds, "_soundsPerShop", new[] { new ShopRelatedSounds.SoundsPerShop { clips = new List<AudioClip> { new AudioClip() } } });
-            var group = Get<Transform>(people, "_groupContainer");
+            var people = (PeopleView)Placeholders.Prefab(path, view).GetComponent(view);
+            Placeholders.Set(people, "_paySounds", new[] { new AudioClip() });
+            var sounds = Placeholders.Get<ShopRelatedSounds>(people, "_eatingSounds");
+            Placeholders.Set(sounds, "_soundsPerShop", new[] { new ShopRelatedSounds.SoundsPerShop { clips = new List<AudioClip> { new AudioClip() } } });
+            var group = Placeholders.Get<Transform>(people, "_groupContainer");
             for (int i = 0; i < 4; i++)
             {
                 Transform figure = Point(group, "Man", 0f, 0f, typeof(Man), typeof(UnityEngine.Animation), typeof(MeshFilter), typeof(UnitWalkController));
                 var man = figure.GetComponent<Man>();
-                Set(man, "_animation", figure.GetComponent<UnityEngine.Animation>());
-                Set(man, "_meshFilter", figure.GetComponent<MeshFilter>());
-                Set(man, "_walkController", figure.GetComponent<UnitWalkController>());
-                Set(man, "_visualMeshes", new[] { new Mesh() });
+                Placeholders.Set(man, "_animation", figure.GetComponent<UnityEngine.Animation>());
+                Placeholders.Set(man, "_meshFilter", figure.GetComponent<MeshFilter>());
+                Placeholders.Set(man, "_walkController", figure.GetComponent<UnitWalkController>());
+                Placeholders.Set(man, "_visualMeshes", new[] { new Mesh() });
                 Placeholders.Fill(man, figure.gameObject, 0);
             }
         }
@@ -103,7 +93,7 @@ namespace IdleMarket.Host
         /// <summary>A car; its visual child relays the park events and takes the taps. A VIP car also has a "Glow".</summary>
         private static void Car(string path, Type view)
         {
-            GameObject car = Prefab(path, view, typeof(CarMovementView));
+            GameObject car = Placeholders.Prefab(path, view, typeof(CarMovementView));
             Point(car.transform, "Visual", 0f, 0f, typeof(CarAnimatorBinder), typeof(BoxCollider));
             if (view == typeof(CarVIPView))
             {
@@ -115,7 +105,7 @@ namespace IdleMarket.Host
         /// leave to the east; people walk from their slot up to the market exit, as do the bus's and the on-foot ones.</summary>
         private static void Parking(int level)
         {
-            var model = Prefab("Restaurant/parking/parking_lvl_" + level, typeof(ParkingVisualModel)).GetComponent<ParkingVisualModel>();
+            var model = Placeholders.Prefab("Restaurant/parking/parking_lvl_" + level, typeof(ParkingVisualModel)).GetComponent<ParkingVisualModel>();
             Transform root = model.transform;
             Move(model.CarSpawnPoint, -45f, -30f);
             model.EntryPath = new[] { Point(root, "Entry", -30f, -30f) };
@@ -154,7 +144,7 @@ namespace IdleMarket.Host
         /// <summary>The market area: the exit toward the parking, the waiting zone and the VIP walks.</summary>
         private static void Area(int level)
         {
-            var model = Prefab("Restaurant/area/area_lvl_" + level, typeof(MarketVisualModel)).GetComponent<MarketVisualModel>();
+            var model = Placeholders.Prefab("Restaurant/area/area_lvl_" + level, typeof(MarketVisualModel)).GetComponent<MarketVisualModel>();
             Transform root = model.transform;
             model.exit = Point(root, "Exit", 0f, -4f);
             model.waitZone = Point(root, "WaitZone", 0f, 2f, typeof(BoxCollider)).GetComponent<BoxCollider>();
@@ -167,7 +157,7 @@ namespace IdleMarket.Host
         /// waiting place in front.</summary>
         private static void Shop(string path, float x, float z)
         {
-            var model = Prefab(path, typeof(GeneratorVisualModel)).GetComponent<GeneratorVisualModel>();
+            var model = Placeholders.Prefab(path, typeof(GeneratorVisualModel)).GetComponent<GeneratorVisualModel>();
             Transform root = model.transform;
             model.employees = new Transform[4];
             model.tables = new Table[4];
@@ -188,8 +178,8 @@ namespace IdleMarket.Host
         /// <summary>The checkouts in a row east of the exit, the queue zone north of them.</summary>
         private static void Ticket(string path)
         {
-            var model = Prefab(path, typeof(TicketVisualModel)).GetComponent<TicketVisualModel>();
-            Set(model, "_checkoutPoints", Enumerable.Range(0, 8).Select(i => Point(model.transform, "Checkout", 6f + 2f * i, 0f)).ToArray());
+            var model = Placeholders.Prefab(path, typeof(TicketVisualModel)).GetComponent<TicketVisualModel>();
+            Placeholders.Set(model, "_checkoutPoints", Enumerable.Range(0, 8).Select(i => Point(model.transform, "Checkout", 6f + 2f * i, 0f)).ToArray());
             model.checkoutWaitZone = Point(model.transform, "WaitZone", 13f, 5f, typeof(BoxCollider)).GetComponent<BoxCollider>();
             model.checkoutWaitZone.size = new Vector3(6f, 1f, 3f);
         }
@@ -217,22 +207,5 @@ namespace IdleMarket.Host
         }
 
         private static void Move(Transform point, float x, float z) => point.localPosition = new Vector3(x, 0f, z);
-
-        private static FieldInfo Field(object target, string name)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    return field;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
-        private static void Set(object target, string name, object value) => Field(target, name).SetValue(target, value);
-
-        private static T Get<T>(object target, string name) => (T)Field(target, name).GetValue(target);
     }
 }

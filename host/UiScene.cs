@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -37,30 +36,30 @@ namespace IdleMarket.Host
             camera.position = new Vector3(0f, 45f, -40f);
             camera.forward = Vector3.zero - camera.position;
 
-            var evolution = Get<EvolutionMenu>(ui, "_evolutionMenu");
-            var overview = Get<EvolutionMenuLevelOverviewDisplayer>(evolution, "_levelOverviewDisplayer");
+            var evolution = Placeholders.Get<EvolutionMenu>(ui, "_evolutionMenu");
+            var overview = Placeholders.Get<EvolutionMenuLevelOverviewDisplayer>(evolution, "_levelOverviewDisplayer");
             // The evolve button is the price button's own, so it is pressable only with the money.
-            Get<ButtonPriceReactive>(overview, "_priceButton").button = Get<MarketButton>(overview, "_evolveButton");
-            var levels = Get<EvolutionLevelsListDisplayer>(evolution, "_levelsListDisplayer");
-            var dots = Get<PaginationIndicator>(levels, "_paginationIndicator");
+            Placeholders.Get<ButtonPriceReactive>(overview, "_priceButton").button = Placeholders.Get<MarketButton>(overview, "_evolveButton");
+            var levels = Placeholders.Get<EvolutionLevelsListDisplayer>(evolution, "_levelsListDisplayer");
+            var dots = Placeholders.Get<PaginationIndicator>(levels, "_paginationIndicator");
             for (int i = 0; i < Evolutions; i++)
             {
                 Node<EvolutionLevelsListNodeDisplayer>(levels.transform, "Level");
                 Node<PaginationIndicatorNode>(dots.transform, "Dot");
             }
-            Get<GeneralManagerMenu>(ui, "_generalManagerMenu").InAppSKU = "GENERAL_MANAGER";
-            var point = Get<SellingPointMenu>(ui, "_sellingPointMenu");
-            var products = Get<SellingPointProductListDisplayer>(point, "_productListDisplayer");
+            Placeholders.Get<GeneralManagerMenu>(ui, "_generalManagerMenu").InAppSKU = "GENERAL_MANAGER";
+            var point = Placeholders.Get<SellingPointMenu>(ui, "_sellingPointMenu");
+            var products = Placeholders.Get<SellingPointProductListDisplayer>(point, "_productListDisplayer");
             // The menus slide their displayers in and out as parts of their own.
-            foreach (Component part in new Component[] { overview, levels, products, Get<SellingPointUpgradeDisplayer>(point, "_upgradeDisplayer") })
+            foreach (Component part in new Component[] { overview, levels, products, Placeholders.Get<SellingPointUpgradeDisplayer>(point, "_upgradeDisplayer") })
             {
                 part.gameObject.AddComponent<CanvasGroup>();
             }
-            var slider = Get<MarketSlider>(Node<SellingPointProductListNode>(Get<Transform>(products, "_productsContainer"), "Product"), "_progressSlider");
+            var slider = Placeholders.Get<MarketSlider>(Node<SellingPointProductListNode>(Placeholders.Get<Transform>(products, "_productsContainer"), "Product"), "_progressSlider");
             Placeholders.Set(slider, "_slider", slider.GetComponent<Slider>());
             foreach (string menu in new[] { "_evolutionMenu", "_generalManagerMenu", "_sellingPointMenu", "_welcomeBackMenu" })
             {
-                Get<MarketMenu>(ui, menu).gameObject.SetActive(false);
+                Placeholders.Get<MarketMenu>(ui, menu).gameObject.SetActive(false);
             }
 
             // The popups that no code opens by name sit beside UIPopups' own; UIPopups.ShowPopup shows any of them.
@@ -76,8 +75,8 @@ namespace IdleMarket.Host
             ui.Popups.GetComponentInChildren<WaitingServerResponsePopup>(true).CanBeClosedManually = false;
             // The yes/no popup's cancel button is its close button.
             var choice = ui.Popups.GetComponentInChildren<BinaryChoicePopup>(true);
-            Placeholders.Set(choice, "_cancelButton", Get<MarketButton>(choice, "CloseButton"));
-            Get<RectTransform>(ui.Effects, "_flyingGem").gameObject.SetActive(false);
+            Placeholders.Set(choice, "_cancelButton", Placeholders.Get<MarketButton>(choice, "CloseButton"));
+            Placeholders.Get<RectTransform>(ui.Effects, "_flyingGem").gameObject.SetActive(false);
 
             // A gem pack of the shop screen; its buy button calls BuyInApp, as wired in the inspector.
             var pack = Node<ShopInAppWidget>(root.transform, "ShopInAppWidget");
@@ -99,19 +98,6 @@ namespace IdleMarket.Host
             var component = node.AddComponent<T>();
             Placeholders.Fill(component, node, 3);
             return component;
-        }
-
-        private static T Get<T>(object target, string field)
-        {
-            for (Type type = target.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    return (T)info.GetValue(target);
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Game.Scripts.Events;
 using HutongGames.PlayMaker;
 using IdleMarket.Host;
@@ -79,15 +78,7 @@ namespace IdleMarket.Tests
         }
 
         /// <summary>A serialized or private field (buttons of a popup, a state) as the editor shows it.</summary>
-        private static T Field<T>(object target, string name)
-        {
-            Type type = target.GetType();
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
-            {
-                type = type.BaseType;
-            }
-            return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-        }
+        private static T Field<T>(object target, string name) => Placeholders.Get<T>(target, name);
 
         private int Count<T>() => _sent.OfType<T>().Count();
 

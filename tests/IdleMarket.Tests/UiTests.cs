@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using IdleMarket.Host;
 using Services.Achievements;
 using TMPro;
@@ -46,17 +45,7 @@ namespace IdleMarket.Tests
             bus.Subscribe<ShopProductChangedEvent>(e => _events.Add("ladder"));
         }
 
-        private static T F<T>(object target, string name)
-        {
-            for (System.Type type = target.GetType(); ; type = type.BaseType)
-            {
-                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    return (T)field.GetValue(target);
-                }
-            }
-        }
+        private static T F<T>(object target, string name) => Placeholders.Get<T>(target, name);
 
         private static bool Tap(Component target, float seconds = 0.5f)
         {
