@@ -28,7 +28,7 @@ namespace IdleMarket.Host
     /// Does Unity's part of starting the game: the ProjectContext with the framework's bindings, the market
     /// scene's objects and installers (as blank placeholders of the scene that Unity would load), the prefabs
     /// that the code loads by name, and the kernel entering the market scene, whose controller runs the
-    /// start-up tasks TaskLoadSave, TaskStartGame and TaskShowWelcomeBackMenu.
+    /// start-up tasks TaskLogin, TaskLoadSave, TaskStartGame and TaskShowWelcomeBackMenu.
     /// </summary>
     public static class GameScene
     {
@@ -113,7 +113,7 @@ namespace IdleMarket.Host
             Tutorials(Placeholders.Scene<TutorialSystem>("TutorialSystem"));
             UiScene.Build();
             GameplayScene.Build();
-            Placeholders.Scene("SceneController", typeof(TaskLoadSave), typeof(TaskStartGame), typeof(TaskShowWelcomeBackMenu));
+            Placeholders.Scene("SceneController", typeof(TaskLogin), typeof(TaskLoadSave), typeof(TaskStartGame), typeof(TaskShowWelcomeBackMenu));
 
             GameObject contextObject = Placeholders.Scene("SceneContext", typeof(SceneContext), typeof(DIGameplayInstaller),
                 typeof(DiMarketDataInstaller), typeof(DIAudioSystemInstaller), typeof(DiAchievementSystemInstallerExampe));

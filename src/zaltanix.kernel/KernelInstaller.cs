@@ -1,6 +1,10 @@
+using System;
+using System.IO;
+using Newtonsoft.Json;
 using zaltanix.corebase;
 using zaltanix.corebase.user;
 using zaltanix.coreserver;
+using zaltanix.coreserver.calls;
 using zaltanix.coreserver.controllers;
 using zaltanix.inapp;
 using zaltanix.input;
@@ -18,7 +22,8 @@ namespace zaltanix.kernel
 {
     /// <summary>
     /// The framework's own bindings, installed in the ProjectContext before any scene loads: the kernel and
-    /// its settings, the message buses, the local player, the server settings and clock, the input module, analytics, in-apps,
+    /// its settings, the message buses, the local player and its login call, the server settings and clock, the game's
+    /// settings (Data/game_settings.json), the input module, analytics, in-apps,
     /// video ads, local notifications, items and the asset, colour and assertion services.
     /// </summary>
     public class KernelInstaller : MonoInstaller
@@ -35,8 +40,10 @@ namespace zaltanix.kernel
             Container.Bind<IMessageBusGlobalSubscriber>().To<GlobalMessageBus>().AsSingle();
             Container.Bind<UserModel>().WithId("localplayer").AsSingle();
             Container.Bind<CoreServerSettings>().AsSingle();
+            Container.BindFactory<CallLogin, CallLogin.Factory>();
             Container.Bind<ServerTimeController>().FromInstance(serverTimeController);
-            Container.Bind<GameSettings>().AsSingle();
+            Container.Bind<GameSettings>().FromInstance(JsonConvert.DeserializeObject<GameSettings>(
+                File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "game_settings.json"))));
             Container.Bind<FilteredInputModule>().FromInstance(inputModule);
 
             Container.Bind<AnalyticsSettings>().AsSingle();

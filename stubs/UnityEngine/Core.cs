@@ -30,7 +30,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, LinuxPlayer = 13 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -49,8 +49,12 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static RuntimePlatform platform =>
-            OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
+        // The platform of the build (Directory.Build.props' UnityPlatform).
+#if UNITY_IOS
+        public static RuntimePlatform platform => RuntimePlatform.IPhonePlayer;
+#else
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+#endif
         public static int targetFrameRate { get; set; } = -1;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         // Sends OnApplicationQuit to every running behaviour; the host calls it before it exits.

@@ -50,8 +50,8 @@ namespace IdleMarket.Tests
         private static MarketSystem Market => Gameplay.MarketSystem;
         private static UIPopups Popups => GameScene.Find<UISystem>().Popups;
 
-        /// <summary>TestGame.Start, listening to the bus first; `before` sees the player.</summary>
-        private void Start(float seconds = 1f, bool freshSave = true, Action<UserModel> before = null)
+        /// <summary>TestGame.Start, listening to the bus first.</summary>
+        private void Start(float seconds = 1f, bool freshSave = true)
         {
             if (freshSave)
             {
@@ -67,7 +67,6 @@ namespace IdleMarket.Tests
             var player = new Player();
             project.Inject(player);
             _user = player.User;
-            before?.Invoke(_user);
             GameScene.Start();
             GameScene.Run(seconds);
         }
@@ -100,32 +99,36 @@ namespace IdleMarket.Tests
             Start();
             Market.AddMoneyAmount(500);
             EngineLoop.SendApplicationPause(true);
-            Assert.True(File.Exists(Path.Combine(GameServer.DataFolder, "market.json")));
             Start(freshSave: false);
             Assert.Equal(500, Model.money, 3);
 
-            // The server keeps a save: a local save, none (the server's), a corrupt one, neither (download error).
+            // The login tells that the server keeps a save: a new install (no local save) gets it back, a corrupt
+            // local save starts fresh, a server save that is no market starts fresh (download error).
             string local = Path.Combine(Application.persistentDataPath, "market.json");
-            Start(freshSave: false, before: user => user.data_save_time = 1);
-            Assert.Equal(500, Model.money, 3);
-
             File.Delete(local);
-            Start(freshSave: false, before: user => user.data_save_time = 1);
+            Start(freshSave: false);
             Assert.Equal(500, Model.money, 3);
+            Assert.NotEmpty(_user.Id);
 
             File.WriteAllText(local, "{ money: ");
-            Start(freshSave: false, before: user => user.data_save_time = 1);
+            Start(freshSave: false);
             Assert.Equal(0, Model.money, 3);
 
-            Start(before: user => user.data_save_time = 1);
+            string server = Directory.GetFiles(GameServer.DataFolder, "market.json", SearchOption.AllDirectories).Single();
+            Market.AddMoneyAmount(500);
+            EngineLoop.SendApplicationPause(true);
+            File.Delete(local);
+            File.WriteAllText(server, "{ \"body\": \"{ money: \", \"data_time\": 1 }");
+            Start(freshSave: false);
             Assert.Equal(0, Model.money, 3);
-            Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "market.json")));
+            Assert.True(File.Exists(local));
             Assert.Equal(0, Count<zaltanix.kernel.LoginErrorEvent>());
 
             // Any other server error raises the login error on the global bus.
-            File.Delete(Path.Combine(Application.persistentDataPath, "market.json"));
-            File.WriteAllText(Path.Combine(GameServer.DataFolder, "market.json"), "{ body: ");
-            Start(freshSave: false, before: user => user.data_save_time = 1);
+            EngineLoop.SendApplicationPause(true);
+            File.Delete(local);
+            File.WriteAllText(server, "{ body: ");
+            Start(freshSave: false);
             Assert.Equal(1, Count<zaltanix.kernel.LoginErrorEvent>());
         }
 
@@ -332,7 +335,7 @@ namespace IdleMarket.Tests
             Gameplay.AddVideoPowerUp();
             EngineLoop.SendApplicationPause(true);
             Assert.True(ga.IsPaused);
-            Assert.Contains(LocalNotifications.Scheduled, n => n.data == "MANAGER");
+            Assert.Contains(LocalNotifications.Scheduled, n => n.data == "MANAGER" && n.title == "Idle Market");
             Assert.Contains(LocalNotifications.Scheduled, n => n.data == "VIDEO_MULTIPLIER");
             EngineLoop.SendApplicationPause(false);
             Assert.False(ga.IsPaused);

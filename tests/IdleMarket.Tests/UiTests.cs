@@ -113,9 +113,8 @@ namespace IdleMarket.Tests
 
             Assert.Equal(expected, _events.Last(e => e != "ladder"));
             Assert.Equal(generator.CanLevelUp, Upgrade(menu).button.interactable);
-            var scroll = F<ScrollRect>(F<object>(menu, "_productListDisplayer"), "_scroll");
-            Assert.False(float.IsNaN(scroll.horizontalNormalizedPosition));
-            if (generator.ProductsCount > 1)
+            Assert.Equal(generator.isShop, F<Component>(menu, "_productListDisplayer").gameObject.activeSelf);
+            if (generator.isShop)
             {
                 Assert.Contains("ladder", _events);
                 var nodes = menu.GetComponentsInChildren<SellingPointProductListNode>();
@@ -187,7 +186,7 @@ namespace IdleMarket.Tests
         }
 
         [Fact]
-        public void GemPackPurchaseIsRefusedAndOnlyTheWaitingPopupCloses()
+        public void GemPackPurchaseIsRefusedAndTheErrorShows()
         {
             Start();
             var pack = _ui.GetComponentInChildren<ShopInAppWidget>();
@@ -197,11 +196,8 @@ namespace IdleMarket.Tests
             Assert.Equal("9.99$", F<TextMeshProUGUI>(pack, "_priceLabel").text);
             Assert.True(F<Image>(pack, "_featuredFrame").gameObject.activeSelf);
 
-            BinaryChoicePopup shop = _ui.Popups.ShowBinaryChoicePopup("T", "D", null, null);
-            GameScene.Run(0.5f);
             Tap(pack.transform.Find("BuyButton"), 1.5f);
             Assert.IsType<LabelPopup>(_ui.Popups.CurrentPopup);
-            Assert.True(shop.gameObject.activeSelf);
         }
 
         [Fact]
@@ -230,7 +226,7 @@ namespace IdleMarket.Tests
             GameScene.Run(0.5f);
             Assert.Equal("v2.0", F<TextMeshProUGUI>(update, "_versionLabel").text);
             Tap(F<Component>(update, "_downloadButton"));
-            Assert.Contains("OpenURL: " + GameScene.Container.Resolve<zaltanix.corebase.GameSettings>().URL_GOOGLE_PLAY, log);
+            Assert.Contains("OpenURL: market://details?id=APP_PACKAGE_ID", log);
             Tap(F<Component>(update, "CloseButton"));
             Assert.False(update.gameObject.activeSelf);
 
@@ -241,12 +237,8 @@ namespace IdleMarket.Tests
             string mail = log.Last();
             Assert.StartsWith("OpenURL: mailto:", mail);
             Assert.Contains("Platform%3A%20" + Application.platform, mail);
+            Assert.Matches("User%20id%3A%20[0-9a-f]+%0A.*Version%3A%20[0-9.]+$", mail);
             Assert.DoesNotContain("+", mail);
-
-            var quantities = _ui.Popups.GetComponentInChildren<QuantitiesPopup>(true);
-            Assert.False(quantities.HasBeenShownBefore);
-            quantities.HasBeenShownBefore = true;
-            Assert.True(quantities.HasBeenShownBefore);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using zaltanix.coreserver.calls;
-using Zenject;
 
 namespace Zaltanix.IdleMarket.Calls
 {
@@ -8,15 +7,6 @@ namespace Zaltanix.IdleMarket.Calls
     /// </summary>
     public class CallClaimInapp : CallBase
     {
-        [Inject] public zaltanix.coreserver.CoreServerSettings serverSettings;
-
-        [Inject]
-        public void OnInject()
-        {
-            AddParameter("session", serverSettings.session);
-            command = "/InApp/Claim";
-        }
-
         public class Factory : CallCreator<CallClaimInapp>
         {
         }

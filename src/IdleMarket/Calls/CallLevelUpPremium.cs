@@ -1,5 +1,4 @@
 using zaltanix.coreserver.calls;
-using Zenject;
 
 namespace Zaltanix.IdleMarket.Calls
 {
@@ -8,13 +7,5 @@ namespace Zaltanix.IdleMarket.Calls
     /// </summary>
     public class CallLevelUpPremium : CallBase
     {
-        [Inject] public zaltanix.coreserver.CoreServerSettings serverSettings;
-
-        [Inject]
-        public void OnInject()
-        {
-            AddParameter("session", serverSettings.session);
-            command = "/Premium/LevelUp";
-        }
     }
 }

@@ -26,7 +26,7 @@ namespace Zaltanix.IdleMarket.Cars
         [Inject]                    private People.PeopleSystem     _peopleSystem;
         [Inject]                    private Market.MarketSystem     _marketSystem;
 
-        [Inject]    protected Zaltanix.Messaging.IMessageBus MessageBus { get; private set; }
+        [Inject]    protected Messaging.IMessageBus MessageBus { get; private set; }
 
         public CarModel Model { get; private set; }
         public CarView  View { get; private set; }

@@ -6,7 +6,7 @@ using Zenject;
 
 namespace Zaltanix.IdleMarket.Utils
 {
-    using Zaltanix.Messaging;
+    using Messaging;
     using Core.Game.Utils.ExtensionMethods;
     using zaltanix.coreserver.controllers;
     

@@ -34,7 +34,7 @@ namespace Zaltanix.IdleMarket.Parking.MoneyVans
 		protected zaltanix.corebase.IGameStaticModel StaticModel { get; private set;}
 
 		[Inject]
-		protected Zaltanix.Messaging.IMessageBus MessageBus { get; private set; }
+		protected Messaging.IMessageBus MessageBus { get; private set; }
 
 		[Inject] 
 		protected Tutorial.TutorialSystem TutorialSystem { get; private set; }

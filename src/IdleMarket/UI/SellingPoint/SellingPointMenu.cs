@@ -37,7 +37,10 @@ namespace Zaltanix.IdleMarket.UI.SellingPoint
         protected override Sequence ShowAnimatedInternal(float duration = 0.2f)
         {
             _upgradeDisplayer.Show(Generator);
-            _productListDisplayer.Show(Generator);
+            // Only a shop has a product ladder; a checkout's or the parking's single product is its look.
+            _productListDisplayer.gameObject.SetActive(Generator.isShop);
+            if (Generator.isShop)
+                _productListDisplayer.Show(Generator);
             RefreshWidget();
 
             return UIAnimations.ShowMenu(_headerArea, new[] { UpgradeArea, ProductListArea }, duration);
@@ -66,7 +69,8 @@ namespace Zaltanix.IdleMarket.UI.SellingPoint
 
         private void OnUpgraded()
         {
-            _productListDisplayer.Refresh();
+            if (Generator.isShop)
+                _productListDisplayer.Refresh();
             RefreshWidget();
         }
 

@@ -140,9 +140,14 @@ namespace Zaltanix.IdleMarket.UI.Widgets
 
         private void OnPurchaseError()
         {
-            // OnInAppPurchaseFinished has closed the waiting popup; the error popup opens 0.1 s later.
+            // The 0.1 s gaps separate closing the current popup from opening the error popup.
             Sequence sequence = DOTween.Sequence();
             sequence.SetId("UI");
+            sequence.AppendInterval(0.1f);
+            sequence.AppendCallback(() =>
+            {
+                _uiSystem.Popups.HideCurrentPopup();
+            });
             sequence.AppendInterval(0.1f);
             sequence.AppendCallback(() =>
             {
