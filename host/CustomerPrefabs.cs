@@ -38,8 +38,10 @@ namespace IdleMarket.Host
             Car("CarView", typeof(CarView));
             Car("CarVIPView", typeof(CarVIPView));
             Placeholders.Prefab("ParkingController", typeof(ParkingController), typeof(ParkingView));
-            Placeholders.Prefab("GeneratorController", typeof(GeneratorController), typeof(GeneratorView));
+            GameObject generator = Placeholders.Prefab("GeneratorController", typeof(GeneratorController), typeof(GeneratorView));
+            Site(generator.transform, SelectController.eType.ZONE);
             GameObject checkout = Placeholders.Prefab("CheckoutController", typeof(CheckoutController), typeof(GeneratorView));
+            Site(checkout.transform, SelectController.eType.CHECKOUT);
             Point(checkout.transform, "Audio", 0f, 0f, typeof(AudioSource));
             Placeholders.Set(checkout.GetComponent<CheckoutController>(), "displacementQueue", new Vector3(0f, 0f, -1.2f));
             Placeholders.Prefab("EmployeeProgressWidget", typeof(RectTransform), typeof(CanvasGroup), typeof(EmployeeProgressWidget))
@@ -192,6 +194,10 @@ namespace IdleMarket.Host
             select.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
             select.GetComponent<BoxCollider>().size = new Vector3(width, 2f, depth);
         }
+
+        /// <summary>A zone's site under its controller (ZoneSite), selectable before the zone is built.</summary>
+        private static void Site(Transform controller, SelectController.eType type) =>
+            Point(controller, "Site", 0f, 0f, typeof(BoxCollider), typeof(SelectController), typeof(ZoneSite)).GetComponent<SelectController>().type = type;
 
         /// <summary>A child point at local (x, 0, z), with the given components.</summary>
         private static Transform Point(Transform parent, string name, float x, float z, params Type[] components)

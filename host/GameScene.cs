@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zaltanix.Core.Game.Audio;
@@ -80,7 +81,7 @@ namespace IdleMarket.Host
 
         public static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-        /// <summary>One record a tutorial; each tutorial's graph is an asset, here a blank PlayMakerFSM.</summary>
+        /// <summary>One record a tutorial; each tutorial's graph is an asset, here a blank PlayMakerFSM. The dialog's label is its text.</summary>
         private static void Tutorials(TutorialSystem tutorialSystem)
         {
             var tutorials = new List<Tutorial>();
@@ -95,6 +96,8 @@ namespace IdleMarket.Host
             }
             Placeholders.Set(tutorialSystem, "_tutorials", tutorials);
             Placeholders.Set(tutorialSystem, "_graphs", graphs);
+            var dialog = Placeholders.Get<TutorialDialog>(tutorialSystem, "_dialog");
+            Placeholders.Set(dialog, "_label", dialog.gameObject.AddComponent<TextMeshProUGUI>());
         }
 
         private static void BuildMarketScene()

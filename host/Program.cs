@@ -44,7 +44,7 @@ namespace IdleMarket.Host
             {
                 return $"[{time,5:0}s] starting (tasks done: {started})";
             }
-            return $"[{time,5:0}s] money {model.money:0} | served {model.customersServed} | people {model.people.Count} | cars in parking {model.InParkingCounter}";
+            return $"[{time,5:0}s] money {model.money:0} | served {model.customersServed} | people {model.people.Count} | walking in from parking {model.InParkingCounter}";
         }
     }
 }

@@ -379,10 +379,14 @@ namespace IdleMarket.Tests
                 new DisableCarSpawning(),
                 new EnsureMinimumMoney { Money = new FsmInt { Value = 300 } },
                 van,
+                new ShowDialog { MessageKey = new FsmString { Value = "BAKERY" }, MessageSheet = new FsmString { Value = "SHOPS" }, HideOnExit = new FsmBool { Value = true } },
                 new CompleteTutorialStep { Tutorial = ETutorial.Basic, Step = new FsmInt { Value = 1 } },
                 new FinishTutorial { Tutorial = ETutorial.Basic },
             });
             GameScene.Run(0.5f);
+            var dialog = tutorials.GetComponentInChildren<TutorialDialog>();
+            Assert.Equal("Bakery", dialog.GetComponent<TMPro.TMP_Text>().text);
+            EngineLoop.Tap(dialog.GetComponentInChildren<UnityEngine.UI.Button>().gameObject);
 
             Assert.False(Market.IsCarSpawnEnabled);
             Assert.True(Model.money >= 300);

@@ -54,18 +54,10 @@ namespace IdleMarket.Tests
             return hit;
         }
 
-        /// <summary>Tapped; an unbuilt zone has nothing to tap, so its menu opens as the tap opens it.</summary>
+        /// <summary>Tapped on its visual once built, on its site before.</summary>
         private SellingPointMenu OpenZone(string zone)
         {
-            if (_market.FindModel(zone).IsBuilt)
-            {
-                Assert.True(Tap(Model.generatorControllers[zone].GetComponentInChildren<SelectController>()));
-            }
-            else
-            {
-                _ui.ShowGeneratorMenu(_market.FindModel(zone));
-                GameScene.Run(0.5f);
-            }
+            Assert.True(Tap(Model.generatorControllers[zone].GetComponentsInChildren<SelectController>().Last()));
             var menu = Assert.IsType<SellingPointMenu>(_ui.CurrentMenu);
             Assert.Equal(zone, menu.Generator.id);
             return menu;
