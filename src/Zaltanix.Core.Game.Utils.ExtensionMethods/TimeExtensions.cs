@@ -4,9 +4,10 @@ using System.Collections.Generic;
 namespace Zaltanix.Core.Game.Utils.ExtensionMethods
 {
     /// <summary>
-    /// Formats a duration in seconds with the units from largestUnit down to smallestUnit, leaving
-    /// out the units that are zero: "2d 4h 5s" or "2 days 4 hours 5 seconds". maxParts limits the
-    /// number of units shown; -1 shows them all.
+    /// Formats a duration in seconds with the units between the two given ones, from the larger
+    /// down to the smaller, in either order (Default stands for seconds), leaving out the units
+    /// that are zero: "2d 4h 5s" or "2 days 4 hours 5 seconds". maxParts limits the number of
+    /// units shown; -1 shows them all.
     /// </summary>
     public static class TimeExtensions
     {
@@ -15,20 +16,20 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
         private static readonly string[] ShortNames = { "d", "h", "m", "s" };
         private static readonly string[] LongNames = { "day", "hour", "minute", "second" };
 
-        public static string ToShortReadableTime(this float seconds, int maxParts, TIME_UNIT smallestUnit, TIME_UNIT largestUnit)
+        public static string ToShortReadableTime(this float seconds, int maxParts, TIME_UNIT unit, TIME_UNIT otherUnit)
         {
-            return ToReadableTime((long)seconds, maxParts, smallestUnit, largestUnit, false);
+            return ToReadableTime((long)seconds, maxParts, unit, otherUnit, false);
         }
 
-        public static string ToLongReadableTime(this int seconds, int maxParts, TIME_UNIT smallestUnit, TIME_UNIT largestUnit)
+        public static string ToLongReadableTime(this int seconds, int maxParts, TIME_UNIT unit, TIME_UNIT otherUnit)
         {
-            return ToReadableTime(seconds, maxParts, smallestUnit, largestUnit, true);
+            return ToReadableTime(seconds, maxParts, unit, otherUnit, true);
         }
 
-        private static string ToReadableTime(long seconds, int maxParts, TIME_UNIT smallestUnit, TIME_UNIT largestUnit, bool longNames)
+        private static string ToReadableTime(long seconds, int maxParts, TIME_UNIT unit, TIME_UNIT otherUnit, bool longNames)
         {
-            int first = largestUnit == TIME_UNIT.Default ? 0 : Array.IndexOf(Units, largestUnit);
-            int last = smallestUnit == TIME_UNIT.Default ? Units.Length - 1 : Array.IndexOf(Units, smallestUnit);
+            int first = Math.Min(IndexOf(unit), IndexOf(otherUnit));
+            int last = Math.Max(IndexOf(unit), IndexOf(otherUnit));
 
             var parts = new List<string>();
             long rest = seconds;
@@ -48,6 +49,11 @@ namespace Zaltanix.Core.Game.Utils.ExtensionMethods
             }
 
             return string.Join(" ", parts);
+        }
+
+        private static int IndexOf(TIME_UNIT unit)
+        {
+            return unit == TIME_UNIT.Default ? Units.Length - 1 : Array.IndexOf(Units, unit);
         }
 
         private static string FormatPart(long amount, int unit, bool longNames)

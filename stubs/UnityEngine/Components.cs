@@ -43,8 +43,13 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public float dopplerLevel { get; set; } = 1f;
-        public void Play() { }
-        public void PlayOneShot(AudioClip c) { }
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void PlayOneShot(AudioClip c)
+        {
+            clip = c;
+            isPlaying = true;
+        }
     }
 
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }

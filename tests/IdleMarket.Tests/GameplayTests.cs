@@ -262,6 +262,12 @@ namespace IdleMarket.Tests
             EngineLoop.Tap(Field<MarketButton>(NextOffer(), "CloseButton").gameObject);
             Assert.Equal(1, Count<BoosterDismissedEvent>());
 
+            // Left alone past show_time, the offer is dismissed and its popup hidden.
+            WatchVideoForBoosterPopup expiring = NextOffer();
+            GameScene.Run(21f);
+            Assert.Equal(2, Count<BoosterDismissedEvent>());
+            Assert.False(expiring.gameObject.activeSelf);
+
             EngineLoop.Tap(Field<MarketButton>(NextOffer(), "WatchVideoButton").gameObject);
             Assert.Equal(1, Count<BoosterStartedEvent>());
             int people = Model.people.Count;
@@ -307,9 +313,14 @@ namespace IdleMarket.Tests
             FsmString Text(string value) => new FsmString { Value = value };
             var fsm = new GameObject("Review").AddComponent<PlayMakerFSM>();
             fsm.Actions.Add(new AskForGooglePlayReview { TitleKey = Text("REVIEW_TITLE"), MessageKey = Text("REVIEW_DESCRIPTION") });
+            fsm.Actions.Add(new AskForGooglePlayReview { TitleKey = Text("REVIEW_TITLE"), MessageKey = Text("REVIEW_DESCRIPTION") });
             fsm.Actions.Add(new AskForAppStoreReview { TitleKey = Text("REVIEW_TITLE"), MessageKey = Text("REVIEW_DESCRIPTION"), AppId = Text("1") });
-            GameScene.Run(0.5f);
-            EngineLoop.Tap(Field<MarketButton>(Assert.IsType<BinaryChoicePopup>(Popups.CurrentPopup), "_acceptButton").gameObject);
+            // The second action shows the popup again while the first one's hide still plays.
+            for (int i = 0; i < 2; i++)
+            {
+                GameScene.Run(0.5f);
+                Assert.True(EngineLoop.Tap(Field<MarketButton>(Assert.IsType<BinaryChoicePopup>(Popups.CurrentPopup), "_acceptButton").gameObject));
+            }
             Assert.True(fsm.IsFinished);
         }
 

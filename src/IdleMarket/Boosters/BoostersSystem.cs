@@ -4,13 +4,16 @@ using Zaltanix.IdleMarket.Boosters.Checkouts;
 using Zaltanix.IdleMarket.Tutorial;
 using Zaltanix.IdleMarket.UI;
 using zaltanix.video;
+using Zaltanix.IdleMarket.UI.Popups;
+using Zaltanix.Messaging;
 using Zenject;
 
 namespace Zaltanix.IdleMarket.Boosters
 {
 	/// <summary>
 	/// Fronts the booster systems: ticks them, offers one booster at a time through
-	/// WatchVideoForBoosterPopup when it can be offered, and applies or dismisses the offer.
+	/// WatchVideoForBoosterPopup when it can be offered, and applies or dismisses the offer; an offer
+	/// that runs out while ticking takes its popup with it (the popup hides itself when it dismisses one).
 	/// </summary>
 	public class BoostersSystem
 	{
@@ -19,8 +22,9 @@ namespace Zaltanix.IdleMarket.Boosters
 		private readonly UISystem _uiSystem;
 		private readonly VideoAdSystem _videoAdSystem;
 		private readonly TutorialSystem _tutorialSystem;
+		private bool _isTicking;
 
-		public BoostersSystem(DiContainer container, UISystem uiSystem, VideoAdSystem videoAdSystem, TutorialSystem tutorialSystem)
+		public BoostersSystem(DiContainer container, UISystem uiSystem, VideoAdSystem videoAdSystem, TutorialSystem tutorialSystem, IMessageBus messageBus)
 		{
 			_uiSystem = uiSystem;
 			_videoAdSystem = videoAdSystem;
@@ -32,6 +36,7 @@ namespace Zaltanix.IdleMarket.Boosters
 			{
 				container.Instantiate<CheckoutsBoosterSystem>()
 			};
+			messageBus.Subscribe<BoosterDismissedEvent>(OnBoosterDismissed);
 		}
 
 		private bool IsAnyBoosterBusy
@@ -52,9 +57,11 @@ namespace Zaltanix.IdleMarket.Boosters
 
 		public void Tick(float deltaTime)
 		{
+			_isTicking = true;
 			_busBoosterSystem.Tick(deltaTime);
 			foreach (var system in _generatorBoosterSystems)
 				system.Tick(deltaTime);
+			_isTicking = false;
 
 			if (IsAnyBoosterBusy || _tutorialSystem.IsAnyTutorialRunning)
 				return;
@@ -115,6 +122,12 @@ namespace Zaltanix.IdleMarket.Boosters
 				_busBoosterSystem.Dismiss();
 			else
 				Find(type).Dismiss();
+		}
+
+		private void OnBoosterDismissed(IMessageBusEvent eventData)
+		{
+			if (_isTicking && _uiSystem.Popups.CurrentPopup is WatchVideoForBoosterPopup)
+				_uiSystem.Popups.HideCurrentPopup();
 		}
 
 		private GeneratorBoosterBaseSystem Find(BoosterType type)

@@ -79,8 +79,8 @@ namespace Zaltanix.IdleMarket.UI
         }
 
         /// <summary>
-        /// Hides the top popup and deactivates it once faded; when no popup is left, the open menu
-        /// gets the focus back.
+        /// Hides the top popup and deactivates it once faded, unless it was shown again meanwhile;
+        /// when no popup is left, the open menu gets the focus back.
         /// </summary>
         public void HideCurrentPopup()
         {
@@ -89,7 +89,7 @@ namespace Zaltanix.IdleMarket.UI
 
             var popup = CurrentPopup;
             _stack.RemoveAt(_stack.Count - 1);
-            popup.Hide().OnComplete(() => popup.gameObject.SetActive(false));
+            popup.Hide().OnComplete(() => popup.gameObject.SetActive(_stack.Contains(popup)));
 
             if (_stack.Count == 0 && _uiSystem.CurrentMenu != null)
                 _uiSystem.CurrentMenu.GetFocus();

@@ -35,7 +35,7 @@ namespace Zaltanix.IdleMarket.UI
             _onCollected = onCollected;
             _onClosed = onClosed;
 
-            _timeAwayLabel.text = secondsAway.ToLongReadableTime(2, TIME_UNIT.MINUTES, TIME_UNIT.Default);
+            _timeAwayLabel.text = secondsAway.ToLongReadableTime(2, TIME_UNIT.MINUTES, TIME_UNIT.DAYS);
             _moneyEarnedLabel.text = moneyEarned.ToShortUnitWithUnits();
         }
 
