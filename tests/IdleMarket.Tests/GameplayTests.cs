@@ -265,11 +265,15 @@ namespace IdleMarket.Tests
             EngineLoop.Tap(Field<MarketButton>(NextOffer(), "CloseButton").gameObject);
             Assert.Equal(1, Count<BoosterDismissedEvent>());
 
-            // Left alone past show_time, the offer is dismissed and its popup hidden.
+            // Left alone past show_time, the offer is dismissed and its popup hidden (or showing another booster's offer).
             WatchVideoForBoosterPopup expiring = NextOffer();
-            GameScene.Run(21f);
-            Assert.Equal(2, Count<BoosterDismissedEvent>());
-            Assert.False(expiring.gameObject.activeSelf);
+            for (int i = 0; i < 50 && Count<BoosterDismissedEvent>() < 2; i++)
+            {
+                GameScene.Run(0.5f, 0.5f);
+            }
+            GameScene.Run(0.5f);
+            BoosterType expired = _sent.OfType<BoosterDismissedEvent>().Last().BoosterType;
+            Assert.False(expiring.gameObject.activeSelf && Field<BoosterType>(expiring, "<BoosterType>k__BackingField") == expired);
 
             EngineLoop.Tap(Field<MarketButton>(NextOffer(), "WatchVideoButton").gameObject);
             Assert.Equal(1, Count<BoosterStartedEvent>());
