@@ -96,6 +96,13 @@ namespace Zaltanix.IdleMarket.Generators
             (float)(_staticModel.time_to_produce
                     / (speedMultiplier * (1d + researchLevel * _staticModel.research_bonus) * _premiumResearch.GetSpeedMultiplier(id)));
 
+        /// <summary>
+        /// A shop's money a second with every employee busy; a checkout's or the parking's production,
+        /// which is counted a minute, a second.
+        /// </summary>
+        public double ProductionPerSecond =>
+            isShop ? GetCurrentProduction() * TotalEmployees / TimeToProduce : GetCurrentProduction() / 60;
+
         public double GetLevelUpPriceForLevel(int fromLevel)
         {
             return _staticModel.price * Math.Pow(_staticModel.price_factor, fromLevel) * costMultiplier;

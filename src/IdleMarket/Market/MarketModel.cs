@@ -81,7 +81,7 @@ namespace Zaltanix.IdleMarket.Market
                 {
                     if (zone.isShop && zone.IsBuilt)
                     {
-                        total += zone.GetCurrentProduction() * zone.TotalEmployees / zone.TimeToProduce;
+                        total += zone.ProductionPerSecond;
                     }
                 }
                 return total;

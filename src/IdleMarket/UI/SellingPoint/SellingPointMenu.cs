@@ -84,9 +84,7 @@ namespace Zaltanix.IdleMarket.UI.SellingPoint
         {
             _generatorWidget.SetLevel(Generator.level);
             _generatorWidget.SetPrice(Generator.GetLevelUpPrice());
-            // A shop's money with every employee busy, as TotalProductionPerSecond counts it; checkouts
-            // and parking produce per minute.
-            _generatorWidget.SetProduction(Generator.isShop ? Generator.GetCurrentProduction() * Generator.TotalEmployees / Generator.TimeToProduce : Generator.GetCurrentProduction() / 60);
+            _generatorWidget.SetProduction(Generator.ProductionPerSecond);
         }
     }
 }
