@@ -53,7 +53,7 @@ namespace IdleMarket.Host
             project.Run();
 
             SceneManager.Register(MarketScene, BuildMarketScene);
-            Prefabs.Register();
+            CustomerPrefabs.Register();
             GameplayScene.Register();
         }
 
