@@ -13,6 +13,7 @@ using Zaltanix.IdleMarket.People;
 using Zaltanix.IdleMarket.PremiumResearch;
 using Zaltanix.IdleMarket.Utils.Audio;
 using Zaltanix.Messaging;
+using Zaltanix.UnitWalk;
 
 namespace IdleMarket.Tests
 {
@@ -268,6 +269,29 @@ namespace IdleMarket.Tests
             model.evolutionMultiplier = 3;
             model.finishVideoPowerUpTimestamp = int.MaxValue;
             Assert.Equal(5 * 25 * 2 * 3 * 2, grocery.GetCurrentProduction(), 6);
+        }
+
+        [Fact]
+        public void PeopleWalkAtTheSpeedOfTheirAnimationAndArriveAtOnceWhereTheyStand()
+        {
+            MarketSystem market = StartMarket(carSpawning: false);
+            PeopleController group = market.PeopleSystem.CreateNormalClient(2);
+            var view = Placeholders.Get<PeopleView>(group, "_view");
+
+            // Each person walks at the random speed that sets its walk animation's (x0.8 slowest .. x1.2 fastest).
+            foreach (Man man in Placeholders.Get<Man[]>(view, "_peopleInGroup").Take(2))
+            {
+                float min = Placeholders.Get<float>(man, "_minMovementSpeed"), max = Placeholders.Get<float>(man, "_maxMovementSpeed");
+                float speed = Placeholders.Get<UnitWalkController>(man, "_walkController").speedForPath;
+                var animation = Placeholders.Get<UnityEngine.Animation>(man, "_animation");
+                Assert.Equal(UnityEngine.Mathf.Lerp(0.8f, 1.2f, (speed - min) / (max - min)), animation[Placeholders.Get<UnityEngine.AnimationClip>(man, "_walkClip").name].speed, 3);
+            }
+
+            // Sent where it stands, the group arrives at once.
+            group.SetPositionTarget(view.GetManWorldPosition());
+            bool arrived = false;
+            view.MoveToTargetPosition(() => arrived = true);
+            Assert.True(arrived);
         }
     }
 }

@@ -172,6 +172,12 @@ namespace IdleMarket.Tests
             Assert.Contains(AchievementPlatform.Unlocked, id => id.Contains("EXPANSION_01"));
             Assert.Equal(1, Count<MarketEvolvedEvent>());
 
+            // The next evolution's multiplier is the product of each level's (x5, then x3).
+            GameScene.Container.Resolve<MarketGameStaticModel>().GetMarketEvolutionFor(2).multiplier = 3;
+            Market.BuyEvolution();
+            GameScene.Run(12f);
+            Assert.Equal(15, Model.evolutionMultiplier);
+
             EngineLoop.Tap(Gameplay._pauseButton.gameObject);
             Assert.False(Gameplay.IsRunning);
         }

@@ -136,7 +136,10 @@ namespace Zaltanix.IdleMarket.Cars
                     _marketSystem.StartCoroutine(SpawnPeople());
                 }
                 else
+                {
                     PrepareDeleteCarAndPeople();
+                    Status = eStatus.NONE;
+                }
             }
         }
 

@@ -84,7 +84,7 @@ namespace Zaltanix.IdleMarket.Generators
             }
 
             var visualEmployee = _visualModel.employees[employeeIndex];
-            Transform subEmployee = visualEmployee.GetChild(0);
+            Transform subEmployee = visualEmployee.childCount > 0 ? visualEmployee.GetChild(0) : null;
             return subEmployee != null ? subEmployee.position : visualEmployee.position;
         }
 

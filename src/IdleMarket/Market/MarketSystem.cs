@@ -151,7 +151,7 @@ namespace Zaltanix.IdleMarket.Market
             _model.evolutionMultiplier = 1;
             for (int i = 0; i < _model.evolution; i++)
             {
-                _model.evolutionMultiplier *= _marketStaticModel.GetMarketEvolutionFor(_model.evolution).multiplier;
+                _model.evolutionMultiplier *= _marketStaticModel.GetMarketEvolutionFor(i + 1).multiplier;
             }
 
 
@@ -938,7 +938,7 @@ namespace Zaltanix.IdleMarket.Market
                         foreach (var pc in pcs)
                         {
                             
-                            if (Random.Range(0, 100) < 40)
+                            if (Random.Range(0, 100) < 40 && openCheckouts.Count > 0)
                             {
                                 int checkout = (i) % openCheckouts.Count;
                                 if (openCheckouts[checkout].CanPlaceNew())

@@ -420,6 +420,8 @@ namespace Zaltanix.IdleMarket.Parking {
 			base.Reset();
 			_usedPositions = null;
 			_reservedPositions = null;
+			_undergroundReserved = null;
+			_undergroundUsed = null;
 		}
 
 		public Transform[] SelectRandomOnFootExitPath() {

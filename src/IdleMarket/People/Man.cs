@@ -40,7 +40,7 @@ namespace Zaltanix.IdleMarket.People
         }
         public bool IsMoving
         {
-            get => _animation.clip ? true : false; set
+            get => _animation.clip == _walkClip; set
             {
                 if (value)
                 {
@@ -59,7 +59,7 @@ namespace Zaltanix.IdleMarket.People
         {
             float desiredSpeed = UnityEngine.Random.Range(_minMovementSpeed, _maxMovementSpeed);
 
-            _walkController.speedForPath = _maxMovementSpeed;
+            _walkController.speedForPath = desiredSpeed;
 
             _walkController.Initialize(_unitWalkSystem, transform, this, false);
 

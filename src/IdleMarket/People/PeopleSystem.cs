@@ -66,6 +66,7 @@ namespace Zaltanix.IdleMarket.People
                 clientController.Initialize();
 
                 _activePeople.Add(people.id, clientController);
+                IdCounter = Mathf.Max(IdCounter, people.id + 1);
             }
         }
 

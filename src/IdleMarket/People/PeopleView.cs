@@ -431,6 +431,7 @@ namespace Zaltanix.IdleMarket.People
             if (Vector3.SqrMagnitude(_peopleInGroup[0].transform.position - _model.targetPosition) < 0.1f)
             {
                 TargetReached = true;
+                onFinished?.Invoke();
             }
             else
             {
@@ -447,6 +448,7 @@ namespace Zaltanix.IdleMarket.People
             if (Vector3.SqrMagnitude(_peopleInGroup[0].transform.position - _model.targetPosition) < 0.1f)
             {
                 TargetReached = true;
+                onFinished?.Invoke();
             }
             else
             {

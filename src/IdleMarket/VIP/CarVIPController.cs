@@ -56,7 +56,7 @@ namespace Zaltanix.IdleMarket.VIP
                 foreach (PeopleController peopleController in Model.peopleInside)
                 {
                     PeopleModel model = peopleController.GetModel();
-                    if (model.reward != PeopleModel.RewardType.Money || model.reward != PeopleModel.RewardType.MoneyFromMissingGems)
+                    if (model.reward == PeopleModel.RewardType.Money || model.reward == PeopleModel.RewardType.MoneyFromMissingGems)
                         multiplier += model.rewardVIPMoneyMultiplier;
                 }
 

@@ -86,7 +86,7 @@ namespace Zaltanix.IdleMarket.Boosters.Bus
 		public void LeaveMarket(Action onFinished = null)
 		{
 			var path = BusSystem.CreatePathForBusExit();
-			View.MoveThroughPath(path, OnLeaveMarketFinished);
+			View.MoveThroughPath(path, onFinished ?? OnLeaveMarketFinished);
 		}
 
 		private void OnLeaveMarketFinished()
