@@ -73,9 +73,6 @@ namespace IdleMarket.Host
                 popup.gameObject.SetActive(false);
             }
             ui.Popups.GetComponentInChildren<WaitingServerResponsePopup>(true).CanBeClosedManually = false;
-            // The yes/no popup's cancel button is its close button.
-            var choice = ui.Popups.GetComponentInChildren<BinaryChoicePopup>(true);
-            Placeholders.Set(choice, "_cancelButton", Placeholders.Get<MarketButton>(choice, "CloseButton"));
             Placeholders.Get<RectTransform>(ui.Effects, "_flyingGem").gameObject.SetActive(false);
 
             // A gem pack of the shop screen; its buy button calls BuyInApp, as wired in the inspector.

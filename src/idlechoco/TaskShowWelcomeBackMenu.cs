@@ -123,6 +123,9 @@ namespace zaltanix.idlechoco
 
             if (_userModel.isTutorialRunning)
             {
+                _gameplaySystem.GetMarketModel().money += moneyEarned;
+                _gameplaySystem.GetMarketModel().moneyPending = 0;
+                Complete();
                 yield break;
             }
 

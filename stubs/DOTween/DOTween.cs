@@ -1,7 +1,7 @@
 // Stands in for DOTween's static DOTween class and its chain settings (DG.Tweening), written for this
 // project from their callers in src/: Sequence(), Pause/Play/Kill by id or target, SetTweensCapacity, and
-// SetId, SetEase, SetDelay, OnComplete, Play on any tween. The tweens are moved by the frame loop: the first
-// tween made creates a hidden GameObject whose Update advances every playing tween by Time.deltaTime.
+// SetId, SetTarget, SetEase, SetDelay, OnComplete, Play on any tween. The tweens are moved by the frame loop:
+// the first tween made creates a hidden GameObject whose Update advances every playing tween by Time.deltaTime.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -88,6 +88,12 @@ namespace DG.Tweening
         public static T SetId<T>(this T tween, object id) where T : Tween
         {
             tween.Id = id;
+            return tween;
+        }
+
+        public static T SetTarget<T>(this T tween, object target) where T : Tween
+        {
+            tween.Target = target;
             return tween;
         }
 

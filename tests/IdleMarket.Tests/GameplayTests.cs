@@ -204,6 +204,38 @@ namespace IdleMarket.Tests
         }
 
         [Fact]
+        public void OfflineEarningsAreCreditedWhenATutorialStartsBeforeTheWelcomeBack()
+        {
+            Start();
+            foreach (ETutorial id in Enum.GetValues(typeof(ETutorial)))
+            {
+                Gameplay.TutorialSystem.FinishTutorial(id);
+            }
+            EngineLoop.SendApplicationPause(true);
+            string local = Path.Combine(Application.persistentDataPath, "market.json");
+            JObject save = JObject.Parse(File.ReadAllText(local));
+            save["timestamp"] = (int)save["timestamp"] - 5 * 3600;
+            File.WriteAllText(local, save.ToString());
+
+            GameScene.Load();
+            bool started = false;
+            GameScene.Start(() => started = true);
+            for (int i = 0; i < 200 && !(Gameplay != null && Model.moneyPending > 0); i++)
+            {
+                EngineLoop.Step(0.05f);
+            }
+            double pending = Model.moneyPending, money = Model.money;
+            var player = new Player();
+            ProjectContext.Instance.Container.Inject(player);
+            player.User.isTutorialRunning = true;
+            GameScene.Run(1f);
+            Assert.True(started);
+            Assert.True(pending > 0);
+            Assert.Equal(money + pending, Model.money);
+            Assert.Equal(0, Model.moneyPending);
+        }
+
+        [Fact]
         public void VideoPowerUpDoublesProductionUpToTheMaximum()
         {
             Start();
@@ -229,6 +261,7 @@ namespace IdleMarket.Tests
                 GameScene.Run(181f, 0.5f);
                 CarVIPController car = vip.FindCar(vip.NewestVIPCarId);
                 EngineLoop.Tap(car.View.gameObject);
+                GameScene.Run(0.5f);
                 return car;
             }
 
@@ -329,6 +362,20 @@ namespace IdleMarket.Tests
                 Assert.True(EngineLoop.Tap(Field<MarketButton>(Assert.IsType<BinaryChoicePopup>(Popups.CurrentPopup), "_acceptButton").gameObject));
             }
             Assert.True(fsm.IsFinished);
+        }
+
+        [Fact]
+        public void ReviewRequestCallsBackOnEveryPlatform()
+        {
+            Start();
+            int finished = 0;
+            GameScene.Container.Resolve<ReviewSystem>().AskForReview(() => finished++);
+            if (Popups.CurrentPopup is BinaryChoicePopup choice)
+            {
+                GameScene.Run(0.5f);
+                Assert.True(EngineLoop.Tap(Field<MarketButton>(choice, "_cancelButton").gameObject));
+            }
+            Assert.Equal(1, finished);
         }
 
         [Fact]

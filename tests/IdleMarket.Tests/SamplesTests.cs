@@ -40,6 +40,9 @@ namespace IdleMarket.Tests
             Assert.Same(potion.item, bag.GetItemBySlotPosition(2));
             Assert.Same(SamplesExample.Slot(2).transform, potion.transform.parent);
 
+            SamplesExample.Drag(potion, null);
+            Assert.Same(SamplesExample.Slot(2).transform, potion.transform.parent);
+
             SamplesExample.Drag(potion, SamplesExample.Bin.gameObject);
             EngineLoop.Step(0.02f);
             Assert.Null(bag.GetItemBySlotPosition(2));

@@ -115,6 +115,22 @@ namespace IdleMarket.Tests
         }
 
         [Fact]
+        public void UnsubscribedUpgradeButtonLevelsNothingAndSingleProductListScrollsToTheStart()
+        {
+            Start();
+            Model.money = 1e12;
+            SellingPointMenu menu = OpenZone("GROCERY");
+            F<DisplayerBase<GeneratorModel>>(menu, "_upgradeDisplayer").UnSubscribeToEvents();
+            Tap(Upgrade(menu).button);
+            Assert.Equal(1, _market.FindModel("GROCERY").level);
+
+            var products = F<SellingPointProductListDisplayer>(menu, "_productListDisplayer");
+            products.Show(_market.FindModel("PARKING"));
+            GameScene.Run(1.5f);
+            Assert.Equal(0f, F<ScrollRect>(products, "_scroll").horizontalNormalizedPosition);
+        }
+
+        [Fact]
         public void HiringAndResearchArePaidAndRefusedWithoutTheMoney()
         {
             Start();
@@ -231,6 +247,29 @@ namespace IdleMarket.Tests
             Assert.Contains("Platform%3A%20" + Application.platform, mail);
             Assert.Matches("User%20id%3A%20[0-9a-f]+%0A.*Version%3A%20[0-9.]+$", mail);
             Assert.DoesNotContain("+", mail);
+
+            // Hidden but still active, the popup lets clicks through to the UI behind it.
+            faq.Hide();
+            GameScene.Run(0.5f);
+            Assert.False(faq.GetComponent<CanvasGroup>().blocksRaycasts);
+        }
+
+        [Fact]
+        public void QuestNoticeShownWhileTheLastOneHidesStaysForItsTwoSeconds()
+        {
+            Start();
+            var notice = new GameObject("QuestInfo", typeof(RectTransform), typeof(CanvasGroup)).AddComponent<QuestInfoWidget>();
+            notice.rectTransform = (RectTransform)notice.transform;
+            notice.canvasGroup = notice.GetComponent<CanvasGroup>();
+            notice.label = notice.gameObject.AddComponent<TextMeshProUGUI>();
+            notice.icon = new GameObject("Icon").AddComponent<Image>();
+            notice.ShowInfo("first", null);
+            GameScene.Run(2.2f);
+            notice.ShowInfo("second", null);
+            GameScene.Run(1f);
+            Assert.True(notice.gameObject.activeSelf);
+            GameScene.Run(1.5f);
+            Assert.False(notice.gameObject.activeSelf);
         }
 
         [Fact]

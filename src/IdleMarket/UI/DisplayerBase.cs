@@ -15,7 +15,7 @@ namespace Zaltanix.IdleMarket.UI
         public void Initialize()
         {
             InitializeInternal();
-            SubscribeToEventsInternal();
+            SubscribeToEvents();
         }
 
         /// <summary>

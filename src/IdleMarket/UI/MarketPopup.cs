@@ -97,7 +97,7 @@ namespace Zaltanix.IdleMarket.UI
 
             sequence.AppendCallback(() =>
             {
-                CanvasGroup.blocksRaycasts = true;
+                CanvasGroup.blocksRaycasts = false;
             });
 
             return sequence;

@@ -140,10 +140,10 @@ public class InventoryItemWidget : MonoBehaviour, IPointerClickHandler, IPointer
                 RemoveItem();
                 return;
             }
-
-            // Restore Old Parent
-            ResetPosition();
         }
+
+        // Restore Old Parent
+        ResetPosition();
     }
 
     private void TrySwapItems(InventorySlotWidget newSlot)

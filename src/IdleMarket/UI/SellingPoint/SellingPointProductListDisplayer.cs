@@ -80,7 +80,7 @@ namespace Zaltanix.IdleMarket.UI.SellingPoint
         {
             // Maps the current product onto the scroll range 0..1. For example, index 2 of 5
             // products gives 2 / 4 = 0.5.
-            var posDelta = (float)(model.ProductIndex) / (model.ProductsCount - 1);
+            var posDelta = (float)(model.ProductIndex) / Mathf.Max(1, model.ProductsCount - 1);
             // Kills any running scroll tween so two tweens never drive the position at once.
             _scroll.DOKill();
             _scroll.DOHorizontalNormalizedPos(posDelta, duration).SetEase(Ease.OutBack);

@@ -51,6 +51,8 @@ namespace Zaltanix.IdleMarket.UI.Widgets
 
         private void Show()
         {
+            // A hide still playing would deactivate this notice when it completes.
+            DOTween.Kill(this);
             gameObject.SetActive(true);
 
             var sequence = DOTween.Sequence();
@@ -71,7 +73,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
         public void Hide()
         {
             var sequence = DOTween.Sequence();
-            sequence.SetId("UI");
+            sequence.SetId("UI").SetTarget(this);
 
             sequence.Append(rectTransform.DOAnchorPosY(positionY, 0));
             sequence.Append(canvasGroup.DOFade(1, 0));

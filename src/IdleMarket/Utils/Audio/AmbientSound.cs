@@ -29,7 +29,7 @@ namespace Zaltanix.IdleMarket.Utils.Audio
             _source.loop = _loop;
             _source.dopplerLevel = 0;
 
-            if (_autoStart && clips.Count > 1)
+            if (_autoStart && clips.Count > 0)
             {
                 isPlaying = true;
                 PrepareNextSound();
