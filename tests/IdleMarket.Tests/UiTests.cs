@@ -279,12 +279,16 @@ namespace IdleMarket.Tests
             Animator alert = F<Animator>(GameScene.Find<Zaltanix.IdleMarket.Utils.WorldNotificationAlert>(), "_animator");
             Assert.False(alert.GetBool("IsVisible"));
             Model.money = 600;
-            GameScene.Run(8f);
+            // Each second that a service is under way (its bar has begun) its progress widget stands over its generator.
+            int servingSeconds = 0;
+            GameScene.Run(12f, everySecond: _ =>
+            {
+                var serving = Object.FindObjectsOfType<EmployeeProgressWidget>().Where(w => w.Generator != null && F<Slider>(w, "_progressSlider").value < 1f).ToList();
+                servingSeconds += serving.Count > 0 ? 1 : 0;
+                Assert.All(serving, w => Assert.NotEqual(new Vector2(-5000f, 5000f), ((RectTransform)w.transform).anchoredPosition));
+            });
             Assert.True(alert.GetBool("IsVisible"));
-
-            var serving = Object.FindObjectsOfType<EmployeeProgressWidget>().Where(w => w.Generator != null).ToList();
-            Assert.NotEmpty(serving);
-            Assert.All(serving, w => Assert.NotEqual(new Vector2(-5000f, 5000f), ((RectTransform)w.transform).anchoredPosition));
+            Assert.NotEqual(0, servingSeconds);
             var parking = GameScene.Find<Zaltanix.IdleMarket.Parking.ParkingUsageDisplayer>();
             Assert.Equal(parking.model.SurfaceVisuallyAvailableSlots.ToString("N0"), F<TextMeshPro>(parking, "_label").text);
         }
