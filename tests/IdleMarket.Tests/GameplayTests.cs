@@ -182,8 +182,8 @@ namespace IdleMarket.Tests
             Assert.False(Gameplay.IsRunning);
         }
 
-        [Fact]
-        public void OfflineEarningsAndTheGeneralManager()
+        /// <summary>A market with every tutorial done, put to the background and its save dated five hours back.</summary>
+        private void StartAndLeaveFiveHoursAgo()
         {
             Start();
             foreach (ETutorial id in Enum.GetValues(typeof(ETutorial)))
@@ -195,7 +195,12 @@ namespace IdleMarket.Tests
             JObject save = JObject.Parse(File.ReadAllText(local));
             save["timestamp"] = (int)save["timestamp"] - 5 * 3600;
             File.WriteAllText(local, save.ToString());
+        }
 
+        [Fact]
+        public void OfflineEarningsAndTheGeneralManager()
+        {
+            StartAndLeaveFiveHoursAgo();
             Start(freshSave: false);
             Assert.True(GameScene.Find<UISystem>().welcomeBackMenu.IsVisible);
             Assert.True(Model.moneyPending > 0);
@@ -212,17 +217,7 @@ namespace IdleMarket.Tests
         [Fact]
         public void OfflineEarningsAreCreditedWhenATutorialStartsBeforeTheWelcomeBack()
         {
-            Start();
-            foreach (ETutorial id in Enum.GetValues(typeof(ETutorial)))
-            {
-                Gameplay.TutorialSystem.FinishTutorial(id);
-            }
-            EngineLoop.SendApplicationPause(true);
-            string local = Path.Combine(Application.persistentDataPath, "market.json");
-            JObject save = JObject.Parse(File.ReadAllText(local));
-            save["timestamp"] = (int)save["timestamp"] - 5 * 3600;
-            File.WriteAllText(local, save.ToString());
-
+            StartAndLeaveFiveHoursAgo();
             GameScene.Load();
             bool started = false;
             GameScene.Start(() => started = true);
