@@ -109,7 +109,7 @@ namespace Zaltanix.IdleMarket.Generators
                 // Progress is the fraction remaining and runs from 1 down to 0. For example,
                 // TimeToProduce 4 with 1 s left gives 0.25. The division only happens while time
                 // is left, so a zero TimeToProduce ends production straight away.
-                UpdateProduction((float)_model.timeToEndProduction / (float)_generatorModel.TimeToProduce);
+                UpdateProduction(_model.timeToEndProduction / (float)_generatorModel.TimeToProduce);
             }
             else 
             {

@@ -41,7 +41,7 @@ namespace Zaltanix.IdleMarket.People
         public CheckoutController checkoutController;
 
         public CarController car;
-        public int parkingSlot => car == null ? -2 : (int)car.Model.parkingSlotIndex;
+        public int parkingSlot => car == null ? -2 : car.Model.parkingSlotIndex;
         public bool IsCarParkedUnderground => car == null ? false : car.Model.IsParkingSlotUnderground;
         public bool HasCarParkingSlotAssigned => car == null ? false : car.Model.HasParkingSlot;
 

@@ -93,7 +93,7 @@ namespace Zaltanix.IdleMarket.UI.Widgets
             _canvasRect = canvas.GetComponent<RectTransform>();
             // Half the canvas size, used to make positions relative to the centre. For example, a
             // 1080x1920 canvas gives (540, 960).
-            _uiOffset = new Vector2((float)_canvasRect.sizeDelta.x / 2f, (float)_canvasRect.sizeDelta.y / 2f);
+            _uiOffset = new Vector2(_canvasRect.sizeDelta.x / 2f, _canvasRect.sizeDelta.y / 2f);
 
             // The placement mode is chosen once, from a case-sensitive "Checkout" match in the
             // generator's name. The generator must not be null.
