@@ -131,7 +131,7 @@ namespace Zaltanix.IdleMarket.Generators
 
             // When the customer holds no table, the customer still walks over, but the employee
             // neither moves nor links to a table.
-            if (tableIndex != -1)
+            if (tableIndex != Shops.Table.NO_TABLE_INDEX)
             {
                 Shops.Table table = _generatorView.GetTable(tableIndex);
 

@@ -180,7 +180,7 @@ namespace Zaltanix.IdleMarket.Generators
                     return pair.Key;
                 }
             }
-            return -1;
+            return Shops.Table.NO_TABLE_INDEX;
         }
 
         /// <summary>

@@ -263,7 +263,7 @@ namespace Zaltanix.IdleMarket.People
 
         private void OnLeaveTable()
         {
-            _model.tableIndex = -1;
+            _model.tableIndex = Table.NO_TABLE_INDEX;
             table = null;
 
             _marketSystem.EnterWaitZone(_model.id);

@@ -3,6 +3,7 @@ using Zaltanix.IdleMarket.Checkout;
 using Zaltanix.IdleMarket.Generators;
 using Zaltanix.IdleMarket.Model;
 using Zaltanix.IdleMarket.Market.Model;
+using Zaltanix.IdleMarket.Shops;
 using UnityEngine;
 
 namespace Zaltanix.IdleMarket.People
@@ -41,11 +42,11 @@ namespace Zaltanix.IdleMarket.People
         public CheckoutController checkoutController;
 
         public CarController car;
-        public int parkingSlot => car == null ? -2 : car.Model.parkingSlotIndex;
+        public int parkingSlot => car == null ? CarModel.NO_PARKING_SLOT_INDEX : car.Model.parkingSlotIndex;
         public bool IsCarParkedUnderground => car == null ? false : car.Model.IsParkingSlotUnderground;
         public bool HasCarParkingSlotAssigned => car == null ? false : car.Model.HasParkingSlot;
 
         public int groupSize = 1;
-        public int tableIndex = -1;
+        public int tableIndex = Table.NO_TABLE_INDEX;
     }
 }
