@@ -904,7 +904,6 @@ namespace Zaltanix.IdleMarket.Market
             //coleta os dados necessarios para passar 
             //os clientes restantes para a fila do checkout
             List<CheckoutController> openCheckouts = new List<CheckoutController>();
-            List<GeneratorModel> unlockedShops = new List<GeneratorModel>();
             foreach (var zone in _model.zones)
             {
                 GeneratorModel model = zone.Value;
@@ -913,13 +912,6 @@ namespace Zaltanix.IdleMarket.Market
                 {
                     CheckoutController cs = (CheckoutController) _model.generatorControllers[zone.Key];
                     openCheckouts.Add(cs);
-                }
-                else
-                {
-                    if (model.isShop && model.IsBuilt)
-                    {
-                        unlockedShops.Add(model);
-                    }
                 }
             }
 
@@ -982,11 +974,9 @@ namespace Zaltanix.IdleMarket.Market
 
         public CarController CreateNormalCarWithPeople(int peopleInside)
         {
-            List<PeopleController> autosPeopleControllers = new List<PeopleController>();
             CarController cc = _carSystem.CreateNormalCar();
             PeopleController pc = PeopleSystem.CreateNormalClient(peopleInside);
             cc.AddPeople(pc);
-            autosPeopleControllers.Add(pc);
             cc.StartParking();
 
             return cc;
@@ -994,11 +984,9 @@ namespace Zaltanix.IdleMarket.Market
         
         public CarController CreateRandomCar()
         {
-            List<PeopleController> autosPeopleControllers = new List<PeopleController>();
             CarController cc = _carSystem.CreateNormalCar();
             PeopleController pc = PeopleSystem.CreateNormalRandomClient();
             cc.AddPeople(pc);
-            autosPeopleControllers.Add(pc);
             cc.StartParking();
 
             return cc;
@@ -1006,13 +994,11 @@ namespace Zaltanix.IdleMarket.Market
 
         public CarVIPController CreateVIPCarWithPeople(int peopleAmount = 1)
         {
-            List<PeopleController> autosPeopleControllers = new List<PeopleController>();
             CarVIPController cc = _carSystem.CreateVipCar();
             for (int i = 0; i < peopleAmount; i++)
             {
                 PeopleController pc = PeopleSystem.CreateVIPClient();
                 cc.AddPeople(pc);
-                autosPeopleControllers.Add(pc);
             }
             cc.StartParking();
             return cc;

@@ -172,7 +172,6 @@ namespace Zaltanix.IdleMarket.Parking {
 				UndergroundLane.Resize(undergroundLevel * 6);
 			}
 
-			int totalAvailableSlots = _parkingVisualModel.TotalAvailableSlots;
 			UsageDisplayer.Refresh();
 		}
 
