@@ -1,5 +1,5 @@
 // Stands in for PlayMaker's PlayMakerFSM component, written for this project from its callers (TutorialSystem
-// activates an FSM's GameObject; the actions in src/ rely on being injected before OnEnter, gaps D20).
+// activates an FSM's GameObject; the actions in src/ rely on being injected before OnEnter).
 // Stand-in only: the host fills Actions (one state graph flattened into the order its states run). On Start
 // the FSM injects every action through the scene's Zenject container, fills the Fsm variables left empty
 // (as the inspector would) and enters the first action; each next action is entered once the previous one

@@ -12,7 +12,7 @@ using Zenject;
 
 namespace IdleMarket.Tests
 {
-    /// <summary>The sample UI of src/game as the samples example sets it up (jobs 23-25), and the item rules under it.</summary>
+    /// <summary>The sample UI of src/game as the samples example sets it up, and the item rules under it.</summary>
     public class SamplesTests
     {
         [Fact]
