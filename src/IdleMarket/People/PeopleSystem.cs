@@ -105,14 +105,14 @@ namespace Zaltanix.IdleMarket.People
         public PeopleController CreateNormalRandomClient()
         {
             int groupSize;
-            float probFourPeopleInside = _researchModel.probailityTwoPeopleInside;
-            float probEightPeopleInside = _researchModel.probailityTwoPeopleInside * _researchModel.probailityTwoPeopleInside;
+            float probThreePeopleInside = _researchModel.probailityTwoPeopleInside;
+            float probFourPeopleInside = _researchModel.probailityTwoPeopleInside * _researchModel.probailityTwoPeopleInside;
             float rnd = Random.Range(0.0f, 1.0f);
-            if (rnd <= probEightPeopleInside)
+            if (rnd <= probFourPeopleInside)
             {
                 groupSize = 4;
             }
-            else if (rnd <= probFourPeopleInside)
+            else if (rnd <= probThreePeopleInside)
             {
                 groupSize = 3;
             }
