@@ -56,9 +56,9 @@ namespace Zaltanix.IdleMarket.UI.Evolution
           // equal money stays on page 2.
           bool isNextEvolutionAvaliable = CurrentIndex < MarketSystem.MaxEvolutionLevel;
           
-          bool passETapa = isNextEvolutionAvaliable && model.money > MarketSystem.GetEvolutionCost(model.evolution + 1);
+          bool canAffordNextEvolution = isNextEvolutionAvaliable && model.money > MarketSystem.GetEvolutionCost(model.evolution + 1);
 
-          if (isNextEvolutionAvaliable && passETapa)
+          if (isNextEvolutionAvaliable && canAffordNextEvolution)
           {
             CurrentIndex = model.evolution + 1;
           }
