@@ -16,8 +16,8 @@ namespace Zaltanix.IdleMarket.Parking {
         public override void Refresh() {
             int availableSlotsCount = model.SurfaceVisuallyAvailableSlots;
             if (model.UndergroundParking != null) {
-                int usedUndergroundSlotsCount = model.UndergroundVisuallyAvailableSlotsCount;
-                availableSlotsCount += usedUndergroundSlotsCount;
+                int availableUndergroundSlotsCount = model.UndergroundVisuallyAvailableSlotsCount;
+                availableSlotsCount += availableUndergroundSlotsCount;
             }
 
             _label.text = availableSlotsCount.ToString("N0");
